@@ -1,0 +1,9 @@
+using UnityEngine;
+
+namespace RuntimeGizmos
+{
+    /// <summary>
+    /// Pivot is the first member, so an unset TransformPivot defaults to Pivot.
+    /// </summary>
+    public enum TransformPivot { Pivot, Center }
+}
