@@ -1,4 +1,3 @@
-using Dummiesman;
 using Siccity.GLTFUtility;
 using System.Collections.Generic;
 using UnityEngine;

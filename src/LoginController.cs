@@ -19,7 +19,7 @@ public class LoginController : MonoBehaviour
 
     public Image logo, logoCorner;
     public GameObject fondoFoto;
-    public ModelLoadController loadController;
+    public MainController loadController;
     public MainController mainController;
     public Renderer planeBase;
     public GameObject button3DMode;
@@ -37,7 +37,7 @@ public class LoginController : MonoBehaviour
     void Start()
     {
         PlayerPrefs.SetString("URL", Config.API_URL);
-        StartCoroutine(ImageCacheLoader.loadImageFromUrl(Config.LOGO_URL, logo, "empresa"));
+        StartCoroutine(mainController.loadImageFromUrl(Config.LOGO_URL, logo, "empresa"));
 
         if(Appname != null)
         {

@@ -13,7 +13,6 @@ using System.IO;
 using System.Linq;
 using System.Text;
 
-using TMPro;
 using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.Networking;

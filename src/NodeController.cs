@@ -302,5 +302,5 @@ public class NodeController : MonoBehaviour
         }
     }
 
-    public void addConection(string direction, ProfileController profile) { }
+    public void addConection(string direction, StructureProfile profile) { }
 }

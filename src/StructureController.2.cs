@@ -1,8 +1,6 @@
-using ARLocation.MapboxRoutes;
 using System;
 using System.Linq;
 using UnityEngine;
-using UnityEngine.Profiling;
 
 public partial class StructureController : MonoBehaviour
 {
@@ -47,13 +45,13 @@ public partial class StructureController : MonoBehaviour
         double wu = longtotal / f_seguridad * wu2 / fC_P;
         // Simply supported midspan moment wL²/8; w = 2 and L = 4 give 4.
         double MU = wu * Math.Pow(longtotal, 2) / 8;
-        dynamic phiMn = 0.9 * material.Zxx * fy / 100;
+        dynamic phiMn = 0.9 * material.modulusX * fy / 100;
         dynamic sxxrequerido = MU / phiMn;
         double irequerida = longtotal / f_seguridad * wu1 / fC_P * Math.Pow(longtotal, 2) / 8;
         dynamic iratio = irequerida / phiMn;
         dynamic interaccion = iratio + sxxrequerido;
         double longtributaria = longsoportada / f_seguridad;
-        dynamic inercia = material.Ixx;
+        dynamic inercia = material.inertiaX;
         double MUservicio = (peso + daPresionB) * longtributaria * Math.Pow(longtotal, 2) / 8;
         // Lengths are scaled by 100 here, while d2 is in the same scaled units, so the two compare
         // directly.

@@ -288,11 +288,11 @@ public partial class StructureController : MonoBehaviour
                 for (int i = 0; i < standardProfilesList.Count(); i++)
                 {
                     dynamic perfil = CalcProfile(viento, x, standardProfilesList[i]);
-                    // A profile passes only if its velViento exceeds the wind value and its Ise1
+                    // A profile passes only if its vwind exceeds the wind value and its C
                     // stays below 1; if none passes, profileName is left unchanged.
-                    if (perfil.velViento > viento)
+                    if (perfil.vwind > viento)
                     {
-                        if (perfil.Ise1 < 1)
+                        if (perfil.C < 1)
                         {
                             x.profileName = standardProfilesList[i].name;
                             x.setProfile(standardProfilesList[i].name);

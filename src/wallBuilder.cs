@@ -38,7 +38,7 @@ public class wallBuilder : MonoBehaviour
     {
         this.model = model;
         this.walls = walls;
-        locations.Clear();  
+        this.locations.Clear();  
         Debug.Log("INITIALIZING WALLS");
         // This local shadows the field until it is assigned below.
         List<Transform> locations = new List<Transform>(model.GetComponentsInChildren<Transform>());

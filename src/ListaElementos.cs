@@ -1,0 +1,8 @@
+using System;
+using System.Collections.Generic;
+
+[Serializable]
+public class ListaElementos
+{
+    public List<Elemento3d> items;
+}
