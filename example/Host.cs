@@ -59,7 +59,7 @@ namespace Example
             switch (words[0])
             {
                 case "call": Call(Named(words[1]), words[2], words.Length > 3 ? rest(3) : null); break;
-                case "click": Click(Named(words[1])); break;
+                case "click": Click(Named(rest(1))); break;
                 case "type": Named(words[1]).GetComponent<InputField>().text = rest(2); break;
                 case "mouse":
                     Input.SetMousePosition(new Vector3(float.Parse(words[2]), float.Parse(words[3]), 0));
@@ -84,7 +84,7 @@ namespace Example
             return found ?? throw new ArgumentException("no object named " + name);
         }
 
-        /// <summary>What a UI event wired in the editor does: one argument, converted to the parameter's type.</summary>
+        /// <summary>What a UI event wired in the editor does: one argument, converted to the parameter's type (an object by its name).</summary>
         public static void Call(GameObject target, string componentMethod, string argument)
         {
             string[] parts = componentMethod.Split('.');
@@ -103,6 +103,7 @@ namespace Example
         {
             if (type == typeof(string)) return text;
             if (type.IsEnum) return Enum.Parse(type, text, true);
+            if (typeof(UnityEngine.Object).IsAssignableFrom(type)) return type == typeof(GameObject) ? Named(text) : Named(text).GetComponent(type);
             return System.Convert.ChangeType(text, type, System.Globalization.CultureInfo.InvariantCulture);
         }
 

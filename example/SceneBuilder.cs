@@ -86,15 +86,17 @@ namespace Example
             top.orthographicSize = 9;
             top.gameObject.tag = "MainCamera";
             Camera cam3d = Cam("Cam3d", cameras, new Vector3(0, 5, -10), new Vector3(25, 0, 0), typeof(TransformGizmo), typeof(Camera3DController), typeof(NavigateToPoint));
-            Camera live = Cam("live", cameras, new Vector3(0, 1.5f, -3), new Vector3(30, 0, 0), typeof(ARSession), typeof(ARRaycastManager), typeof(ArLocator));
-            Camera photo = Cam("photo", cameras, new Vector3(0, 1.5f, -8), Vector3.zero, typeof(PhotoCameraController));
-            Camera catalogue = Cam("catalogue", cameras, new Vector3(0, 2, -6), new Vector3(15, 0, 0), typeof(Camera3DController));
+            Camera live = Cam("live", cameras, new Vector3(0, 1.5f, -3), new Vector3(30, 0, 0), typeof(TransformGizmo), typeof(ARSession), typeof(ARRaycastManager), typeof(ArLocator));
+            Camera photo = Cam("photo", cameras, new Vector3(0, 1.5f, -8), Vector3.zero, typeof(TransformGizmo), typeof(PhotoCameraController));
+            Camera catalogue = Cam("catalogue", cameras, new Vector3(0, 2, -6), new Vector3(15, 0, 0), typeof(TransformGizmo), typeof(Camera3DController));
             GameObject zoomCamera = Obj("zoomCamera", cameras, true, typeof(ZoomCameraController));
             foreach (Camera c in new[] { cam3d, live, photo, catalogue }) c.gameObject.SetActive(false);
 
             // The floor, its grid and walls.
             GameObject boundaries = root("boundaries", typeof(MeshFilter), typeof(MeshRenderer), typeof(BoudariesController));
             boundaries.GetComponent<MeshRenderer>().sharedMaterial = new Material(Shader.Find("Standard")) { name = "floor" };
+            // A 1 x 1 m floor: its scale is its size in metres.
+            boundaries.GetComponent<MeshFilter>().sharedMesh = new Mesh { vertices = new[] { new Vector3(-.5f, 0, -.5f), new Vector3(.5f, 0, .5f) } };
             GameObject grid = Mesh("grid", boundaries);
             GameObject walls = Obj("walls", boundaries, true);
             for (int i = 1; i <= 4; i++) Mesh("wall" + i, walls);
@@ -167,15 +169,18 @@ namespace Example
             materialGui.grid = materialContent.GetComponent<GridLayoutGroup>();
             materialGui.content = materialContent;
             main.productDescText = Label("productDescText", main.menuMaterialPanel);
+            // The materials button's editor wiring: open the panel (its buttons are filled while it shows), then list.
+            main.btnMaterials.GetComponent<Button>().onClick.AddListener(() => { main.menuMaterialPanel.SetActive(true); main.openLastModelMaterials(); });
 
             GameObject options = Obj("optionsModel", canvas, false, typeof(OptionsModelController));
             var optionsModel = options.GetComponent<OptionsModelController>();
             main.optionsModel = optionsModel;
             optionsModel.titulo = Label("titulo", options);
             optionsModel.buttonWalls = Button("buttonWalls", options, false, "Walls");
-            optionsModel.buttonLocate = Button("buttonLocate", options, false, "");
-            optionsModel.buttonLocate2 = Button("buttonLocate2", options, false, "");
-            optionsModel.buttonLocate3 = Button("buttonLocate3", options, false, "");
+            // Locate buttons on the general UI, shown: openModelOptions reads their labels before the options panel opens.
+            optionsModel.buttonLocate = Button("buttonLocate", generalUI, true, "");
+            optionsModel.buttonLocate2 = Button("buttonLocate2", generalUI, true, "");
+            optionsModel.buttonLocate3 = Button("buttonLocate3", generalUI, true, "");
             optionsModel.itemOption = Obj("itemOption", options, false);
             Label("Text", optionsModel.itemOption);
             Obj("Slider", optionsModel.itemOption, true, typeof(Slider));
@@ -193,13 +198,15 @@ namespace Example
             main.wallOptions.main = ui;
             main.wallOptions.locations = new System.Collections.Generic.List<Transform>();
             main.wallOptions.connectedTransforms = new System.Collections.Generic.List<Transform>();
+            optionsModel.buttonWalls.GetComponent<Button>().onClick.AddListener(() => { wallPanel.SetActive(true); main.wallOptions.searchNextPosition(0); });
 
             GameObject homePanel = Obj("homePanel", canvas, false);
             GameObject filesPanel = Obj("LoadingPanelFILES", canvas, false);
             GameObject projects = Obj("projectsPanel", canvas, false, typeof(LoadSaveController));
             var loadSave = projects.GetComponent<LoadSaveController>();
             loadSave.projectName = Input("projectName", projects);
-            GameObject projetPanel = Obj("projetPanel", projects, false, typeof(Text));
+            // The entry template is active: loadProjects reads each copy's Text with GetComponentInChildren (active only).
+            GameObject projetPanel = Obj("projetPanel", projects, true, typeof(Text));
             Button("open", projetPanel, true, "Open");
             Button("delete", projetPanel, true, "Delete");
             loadSave.projetPanel = projetPanel;
@@ -211,6 +218,9 @@ namespace Example
             loadSave.boundaries = boundaries;
             loadSave.boundariesMaterials = walls;
             loadSave.camController = cameraController;
+            // Editor wiring: the projects button opens the projects panel with its list; its save button saves.
+            Button("projectsButton", generalUI, true, "Projects").GetComponent<Button>().onClick.AddListener(() => { projects.SetActive(true); loadSave.loadProjects(); });
+            Button("saveButton", projects, true, "Save").GetComponent<Button>().onClick.AddListener(loadSave.saveProject);
 
             GameObject boundariesPanel = Obj("boundariesPanel", canvas, false);
             var floor = boundaries.GetComponent<BoudariesController>();
@@ -229,6 +239,8 @@ namespace Example
             floor.generalUI = generalUI;
             floor.grid = grid;
             floor.lang = lang;
+            floor.kind.onValueChanged.AddListener(floor.changeSystem);
+            login.resizeButton.GetComponent<Button>().onClick.AddListener(() => boundariesPanel.SetActive(true));
 
             main.labelText = Input("labelText", canvas);
 
@@ -237,13 +249,14 @@ namespace Example
             loading.msjText = Label("msjText", loading.loaderPanel);
             loading.progressText = Label("progressText", loading.loaderPanel);
             main.notification = Notification("notification", canvas);
+            loadSave.notification = main.notification;
             main.exitNotification = Notification("exitNotification", canvas);
 
             // Zoom view.
             var zoom = zoomCamera.GetComponent<ZoomCameraController>();
             zoom.zoompanel = Obj("zoompanel", canvas, false, typeof(Canvas)).GetComponent<Canvas>();
             zoom.selector = Obj("selector", canvas, false);
-            zoom.panelText = Obj("panelText", canvas, false);
+            zoom.panelText = Obj("panelText", canvas);
             Label("Text", zoom.panelText);
             zoom.lang = lang;
 
@@ -279,7 +292,7 @@ namespace Example
 
             var locator = live.GetComponent<ArLocator>();
             locator.aRRaycastManager = live.GetComponent<ARRaycastManager>();
-            locator.floorLocator = Obj("floorLocator", live.gameObject, false);
+            locator.floorLocator = Obj("floorLocator", live.gameObject);
             locator.poseMessage = Obj("poseMessage", canvas, false);
             locator.Models = models;
             locator.shadow = models.transform.Find("shadow").gameObject;
@@ -288,7 +301,7 @@ namespace Example
             photoController.backgroud = Mesh("backgroud", photo.gameObject, false);
             photoController.shadow = Obj("photoShadow", photo.gameObject, false);
 
-            cam3d.GetComponent<Camera3DController>().target = models.transform;
+            cam3d.GetComponent<Camera3DController>().target = Obj("cam3dTarget", cameras).transform;
             catalogue.GetComponent<Camera3DController>().target = models.transform;
 
             RenderSettings.sun = main.sun;

@@ -10,8 +10,8 @@ public class CameraController : MonoBehaviour
     public GameObject live;
     public GameObject photo;
     public GameObject catalogue;
-    private Transform topInit;
-    private Transform cam3DInit;
+    private Pose topInit;
+    private Pose cam3DInit;
 
     public ZoomCameraController zoomCamera;
 
@@ -35,8 +35,8 @@ public class CameraController : MonoBehaviour
 
     public void Init()
     {
-        topInit = top.transform;
-        cam3DInit = Cam3d.transform;
+        topInit = new Pose(top.transform.position, top.transform.rotation);
+        cam3DInit = new Pose(Cam3d.transform.position, Cam3d.transform.rotation);
        
         currentCamera = top.GetComponent<Camera>();
     }

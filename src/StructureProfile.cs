@@ -31,11 +31,7 @@ public class StructureProfile : MonoBehaviour
         return Vector3.Distance(start.transform.position, end.transform.position);
     }
 
-    /// <summary>
-    /// How far the panels it carries reach across it: from the lowest to the highest x (for an x
-    /// profile) or z of their nodes. An edge beam of 2 m deep panels gives 2, a beam between two
-    /// such panels 4, a profile with no panels 0.
-    /// </summary>
+    // How far its panels reach across it: an edge beam of 2 m deep panels gives 2, one between two 4.
     public float getSupportingLenght()
     {
         float min = float.MaxValue, max = float.MinValue;
@@ -66,9 +62,7 @@ public class StructureProfile : MonoBehaviour
         line.endColor = color;
     }
 
-    /// <summary>
-    /// Labels the profile with the chosen section and its check, at its middle.
-    /// </summary>
+    // Labels the profile with the chosen section and its check, at its middle.
     public void setProfile(string name)
     {
         profileName = name;

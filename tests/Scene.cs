@@ -2,6 +2,7 @@
 // scene built and its first frames run, as the start does.
 using System;
 using System.IO;
+using System.Net.Http;
 using Example;
 using UnityEngine;
 using Xunit;
@@ -29,6 +30,35 @@ public abstract class SceneTest : IDisposable
         Host.Start();
     }
 
+    protected CompanyServer Server;
+
+    /// <summary>Starts the company's server stand-in on a free loopback port and the scene against it.</summary>
+    protected void StartWithServer()
+    {
+        Server = new CompanyServer(CompanyServer.FreePort());
+        Server.Start();
+        Start(Server.BaseUrl);
+    }
+
+    /// <summary>
+    /// Begins behind the licence check, which the server stand-in always refuses: loads the
+    /// catalogue itself and hands the two lists to MainController as LoginController does after
+    /// a good answer.
+    /// </summary>
+    protected MainController BehindLicence()
+    {
+        var main = Named("UIController").GetComponent<MainController>();
+        using (var http = new HttpClient())
+        {
+            string data = SimpleJSON.JSON.Parse(http.GetStringAsync(Server.BaseUrl + "/api/app_data/1").Result)["data"].ToString();
+            main.main_navigation_list = JsonUtility.FromJson<ListaNavegacion>(data);
+            main.main_product_list = JsonUtility.FromJson<ListaElementos>(data);
+        }
+        PlayerPrefs.SetInt("id_empresa", 1);
+        Named("loginPanel").SetActive(false);
+        return main;
+    }
+
     protected static void Do(params string[] lines) { foreach (string line in lines) Host.Execute(line); }
     protected static string Screen() { return Host.ScreenText(); }
     protected string Output { get { return output.ToString(); } }
@@ -37,6 +67,7 @@ public abstract class SceneTest : IDisposable
     public virtual void Dispose()
     {
         Engine.Reset();
+        Server?.Dispose();
         Console.SetOut(console);
         Environment.SetEnvironmentVariable("API_SERVER", null);
         try { Directory.Delete(DataPath, true); } catch (IOException) { }

@@ -15,8 +15,14 @@ public class CompanyServer : IDisposable
 {
     public string BaseUrl;
     public List<string> Requests = new List<string>();
+    // The body of the last licence check: what the application sent.
+    public string AuthBody;
+    // Writes each request to standard output (the program run from a terminal).
+    public bool Log;
     public Dictionary<string, string> Proposals = new Dictionary<string, string>();
     public Dictionary<string, byte[]> ProposalImages = new Dictionary<string, byte[]>();
+    // The project id each proposal was sent for (its Proposalid header).
+    public Dictionary<string, string> ProposalProjects = new Dictionary<string, string>();
 
     string dataDir;
     JsonNode catalog;
@@ -72,6 +78,7 @@ public class CompanyServer : IDisposable
             body = ms.ToArray();
         }
         lock (Requests) Requests.Add(method + " " + path);
+        if (Log) Console.WriteLine(method + " " + path);
         string[] parts = path.Trim('/').Split('/');
         int status = 200;
         string type = "application/json";
@@ -80,6 +87,7 @@ public class CompanyServer : IDisposable
         if (method == "POST" && path == "/api/auth")
         {
             status = 401;
+            AuthBody = Encoding.UTF8.GetString(body);
             answer = Json(new JsonObject { ["success"] = false, ["message"] = "Licence not valid" });
         }
         else if (method == "GET" && parts.Length == 3 && parts[0] == "api" && parts[1] == "app_data")
@@ -107,6 +115,7 @@ public class CompanyServer : IDisposable
                 {
                     id = (Proposals.Count + 1).ToString();
                     Proposals[id] = quote.ToJsonString();
+                    ProposalProjects[id] = ctx.Request.Headers["Proposalid"];
                 }
                 answer = Json(new JsonObject { ["success"] = true, ["id"] = int.Parse(id) });
             }
@@ -167,6 +176,7 @@ static class Program
             ManualResetEvent stop = new ManualResetEvent(false);
             Console.CancelKeyPress += (s, e) => { e.Cancel = true; stop.Set(); };
             AppDomain.CurrentDomain.ProcessExit += (s, e) => stop.Set();
+            server.Log = true;
             server.Start();
             Console.WriteLine("Company server on " + server.BaseUrl + " (Ctrl+C stops)");
             stop.WaitOne();

@@ -85,7 +85,8 @@ namespace UnityEngine
             foreach (FieldInfo f in SerializedFields(from.GetType()))
             {
                 if (!Serializable(f.FieldType)) continue;
-                f.SetValue(to, CopyValue(f.GetValue(from), map));
+                // Unity's serialisation has no null string: a copy gets "" instead.
+                f.SetValue(to, CopyValue(f.GetValue(from), map) ?? (f.FieldType == typeof(string) ? "" : null));
             }
         }
 
