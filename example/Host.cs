@@ -12,8 +12,6 @@ namespace Example
 {
     public static class Host
     {
-        public const int MaxFrames = 600;
-
         public static void Main()
         {
             Start();
@@ -45,10 +43,10 @@ namespace Example
             }
         }
 
-        /// <summary>Runs one frame, then more until no coroutine waits, at most MaxFrames.</summary>
+        /// <summary>Runs one frame, then more until no coroutine waits, at most 600.</summary>
         public static void RunFrames(int least = 1)
         {
-            for (int i = 0; i < MaxFrames && !Engine.QuitRequested && (i < least || Engine.Busy); i++) Engine.RunFrame();
+            for (int i = 0; i < 600 && !Engine.QuitRequested && (i < least || Engine.Busy); i++) Engine.RunFrame();
         }
 
         public static void Execute(string line)

@@ -12,13 +12,13 @@ namespace Example
 {
     public static class SceneBuilder
     {
-        static GameObject Obj(string name, GameObject parent = null, bool active = true, params Type[] components)
+        static GameObject Obj(string name, GameObject parent, bool active = true, params Type[] components)
         {
             var go = new GameObject(name);
             go.SetActive(false);
             if (parent != null) go.transform.SetParent(parent.transform, false);
             foreach (Type t in components) go.AddComponent(t);
-            go.SetActive(active || parent == null);
+            go.SetActive(active);
             return go;
         }
 
@@ -56,15 +56,13 @@ namespace Example
         }
 
         /// <summary>Builds the whole scene inactive, wires it, then activates it as a scene load does.</summary>
-        public static GameObject Build()
+        public static void Build()
         {
             // Roots are built inactive, so no Awake runs before the scene is wired.
             var roots = new System.Collections.Generic.List<GameObject>();
             GameObject root(string name, params Type[] components)
             {
-                var go = new GameObject(name);
-                go.SetActive(false);
-                foreach (Type t in components) go.AddComponent(t);
+                GameObject go = Obj(name, null, false, components);
                 roots.Add(go);
                 return go;
             }
@@ -306,7 +304,6 @@ namespace Example
 
             RenderSettings.sun = main.sun;
             foreach (GameObject go in roots) go.SetActive(true);
-            return ui;
         }
 
         static NotificationController Notification(string name, GameObject canvas)

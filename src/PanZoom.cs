@@ -7,8 +7,6 @@ using UnityEngine;
 public class PanZoom : MonoBehaviour
 {
     public bool panZoomEnabled = true;
-    public float zoomOutMin = 1;
-    public float zoomOutMax = 30;
     Vector3 touchStart;
 
     public void enablePanZoom(bool enable)
@@ -46,6 +44,6 @@ public class PanZoom : MonoBehaviour
     void zoom(Camera cam, float increment)
     {
         if (increment != 0)
-            cam.orthographicSize = Mathf.Clamp(cam.orthographicSize - increment, zoomOutMin, zoomOutMax);
+            cam.orthographicSize = Mathf.Clamp(cam.orthographicSize - increment, 1, 30);
     }
 }

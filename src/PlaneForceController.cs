@@ -25,7 +25,7 @@ public class PlaneForceController : MonoBehaviour
         {
             vertices[i] = transform.InverseTransformPoint(nodes[i].position);
         }
-        int[] triangles = new int[3 * Mathf.Max(0, nodes.Count - 2)];
+        int[] triangles = new int[3 * (nodes.Count - 2)];
         for (int i = 0; i < nodes.Count - 2; i++)
         {
             triangles[3 * i] = 0;
@@ -33,7 +33,6 @@ public class PlaneForceController : MonoBehaviour
             triangles[3 * i + 2] = i + 2;
         }
         Mesh mesh = new Mesh();
-        mesh.name = name;
         mesh.vertices = vertices;
         mesh.triangles = triangles;
         mesh.RecalculateNormals();

@@ -6,14 +6,10 @@ using Xunit;
 
 public class CatalogueTests : SceneTest
 {
-    const string Outdoor = "call UIController MainController.loadMenu 0|click btn_1|click btn_2";
-
-    MainController Behind() { StartWithServer(); return BehindLicence(); }
-
     [Fact]
     public void MenuOpensSubmenuGoesBackAndOpensSizes()
     {
-        Behind();
+        BehindLicence();
         Do("call UIController MainController.loadMenu 0", "click btn_1");
         string sub = Screen();
         Assert.Contains("Text: OUTDOOR", sub);
@@ -48,8 +44,9 @@ public class CatalogueTests : SceneTest
     [Fact]
     public void GlbProductEndsUnderModelsWithMeshesAndCollider()
     {
-        Behind();
-        Do((Outdoor + "|click 101").Split('|'));
+        BehindLicence();
+        Category("2");
+        Do("click 101");
         AssertTableUnderModels();
         BoxCollider box = Named("101").GetComponent<BoxCollider>();
         Assert.True(box.isTrigger);
@@ -61,7 +58,7 @@ public class CatalogueTests : SceneTest
     [Fact]
     public void LabelToolIsPlacedAndItsTextChanged()
     {
-        MainController main = Behind();
+        MainController main = BehindLicence();
         Do("call UIController MainController.loadMenu 0", "click btn_4");
         string list = Screen();
         string[] sorted = { "FLOOR PLAN IMAGE", "HOME ARROW", "LABEL", "MEASURE" };
@@ -78,8 +75,8 @@ public class CatalogueTests : SceneTest
     [Fact]
     public void UnreachableServerHidesLoaderAndNotifies()
     {
-        Behind();
-        Do(Outdoor.Split('|'));
+        BehindLicence();
+        Category("2");
         Server.Dispose();
         Do("click 101");
         Assert.False(Named("loaderPanel").activeSelf);
@@ -90,8 +87,8 @@ public class CatalogueTests : SceneTest
     [Fact]
     public void SearchFiltersFromTwoLettersAndStopEndsAListing()
     {
-        MainController main = Behind();
-        Do(Outdoor.Split('|'));
+        MainController main = BehindLicence();
+        Category("2");
         Do("call UIController MainController.searchMenufoto pe");
         Assert.Contains("Text: PERGOLA", Screen());
         Assert.DoesNotContain("GARDEN TABLE", Screen());
@@ -109,10 +106,11 @@ public class CatalogueTests : SceneTest
     [InlineData(true)]
     public void CachedGlbIsReusedAndABrokenOneFetchedAgain(bool broken)
     {
-        Behind();
+        BehindLicence();
         string glb = Path.Combine(Path.GetDirectoryName(typeof(CompanyServer).Assembly.Location), "data", "assets", "table.glb");
         File.WriteAllBytes(Path.Combine(DataPath, "101_table.glb"), broken ? new byte[] { 1, 2, 3 } : File.ReadAllBytes(glb));
-        Do((Outdoor + "|click 101").Split('|'));
+        Category("2");
+        Do("click 101");
         AssertTableUnderModels();
         Assert.Equal(broken, Server.Requests.Contains("GET /assets/table.glb"));
     }

@@ -90,7 +90,6 @@ public class LoginTests : SceneTest
     [Fact]
     public void LogoutForgetsTheCredentialsAndShowsTheLoginPanel()
     {
-        StartWithServer();
         BehindLicence();
         PlayerPrefs.SetString("user_email", "a@b.co");
         PlayerPrefs.SetString("user_password", "secret");

@@ -10,16 +10,15 @@ public class MaterialQuoteTests : SceneTest
 {
     MainController main;
 
-    // Opens the catalogue's submenu entry btn_<menu> and clicks the product.
-    ModelController Load(string menu, string product)
+    ModelController Load(string category, string product)
     {
-        Do("call UIController MainController.loadMenu 0", "click btn_1", "click btn_" + menu, "click " + product);
+        Category(category);
+        Do("click " + product);
         return main.lastModelOpened;
     }
 
     ModelController Table()
     {
-        StartWithServer();
         main = BehindLicence();
         return Load("2", "101");
     }

@@ -12,14 +12,13 @@ public class ProjectTests : SceneTest
     /// </summary>
     void Furnish()
     {
-        StartWithServer();
         BehindLicence();
-        Do("call UIController MainController.configWalls 755",
-            "call UIController MainController.loadMenu 0", "click btn_1", "click btn_2", "click 101",
-            "click btnMaterials", "click 1", "call UIController MainController.loadWallMaterials", "click 8",
-            "mouse down 640 360", "mouse move 740 300", "mouse up 740 300",
-            "call UIController MainController.loadMenu 0", "click btn_1", "click btn_3", "click 102",
-            "click resizeButton", "type width 8", "type depth 6", "call boundaries BoudariesController.updateBoundaries");
+        Do("call UIController MainController.configWalls 755");
+        Category("2");
+        Do("click 101", "click btnMaterials", "click 1", "call UIController MainController.loadWallMaterials", "click 8",
+            "mouse down 640 360", "mouse move 740 300", "mouse up 740 300");
+        Category("3");
+        Do("click 102", "click resizeButton", "type width 8", "type depth 6", "call boundaries BoudariesController.updateBoundaries");
         Named("Models").GetComponent<proyectData>().projectId = "P1";
     }
 

@@ -41,12 +41,13 @@ public abstract class SceneTest : IDisposable
     }
 
     /// <summary>
-    /// Begins behind the licence check, which the server stand-in always refuses: loads the
-    /// catalogue itself and hands the two lists to MainController as LoginController does after
-    /// a good answer.
+    /// Starts with the server and begins behind the licence check, which the server stand-in
+    /// always refuses: loads the catalogue itself and hands the two lists to MainController as
+    /// LoginController does after a good answer.
     /// </summary>
     protected MainController BehindLicence()
     {
+        StartWithServer();
         var main = Named("UIController").GetComponent<MainController>();
         using (var http = new HttpClient())
         {
@@ -58,6 +59,9 @@ public abstract class SceneTest : IDisposable
         Named("loginPanel").SetActive(false);
         return main;
     }
+
+    // Opens CATALOGUE (btn_1), then its category btn_<id>: 2 Outdoor, 3 Chairs.
+    protected static void Category(string id) { Do("call UIController MainController.loadMenu 0", "click btn_1", "click btn_" + id); }
 
     protected static void Do(params string[] lines) { foreach (string line in lines) Host.Execute(line); }
     protected static string Screen() { return Host.ScreenText(); }

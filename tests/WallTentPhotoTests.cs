@@ -9,31 +9,24 @@ public class WallTentPhotoTests : SceneTest
 {
     MainController main;
 
-    void Begin()
-    {
-        StartWithServer();
-        main = BehindLicence();
-    }
-
     // The file dialog stand-in reads its path from the next input line.
     static void Answer(string line) { Console.SetIn(new StringReader(line + "\n")); }
 
     static Texture Texture(string name) { return Named(name).GetComponent<Renderer>().material.mainTexture; }
 
     // The pergola (config walls: "Pergola walls") from the catalogue, its options opened, then the walls button.
-    GameObject PergolaWithWallBuilder()
+    void PergolaWithWallBuilder()
     {
-        Do("call UIController MainController.loadMenu 0", "click btn_1", "click btn_2", "click 103");
-        GameObject pergola = Named("103");
-        main.openModelOptions(pergola.GetComponent<ModelController>());
+        Category("2");
+        Do("click 103");
+        main.openModelOptions(Named("103").GetComponent<ModelController>());
         Do("click buttonWalls");
-        return pergola;
     }
 
     [Fact]
     public void WallsAreDressedTheirMaterialsOfferedAndTheBuilderPlacesAWallAtAnAnchor()
     {
-        Begin();
+        main = BehindLicence();
         PlayerPrefs.SetFloat("wallheight", 3);
         Do("call UIController MainController.configWalls 755");
         GameObject walls = Named("walls");
@@ -67,7 +60,7 @@ public class WallTentPhotoTests : SceneTest
     [Fact]
     public void ATentIsBuiltOfItsPartsEachAtThePreviousPartsEndAndTheLastCanBeRemoved()
     {
-        Begin();
+        BehindLicence();
         Do("call UIController MainController.loadMenu 0", "click btn_5");
         Assert.True(Named("sizePanel").activeSelf);
         Do("call UIController MainController.setTentSize");
@@ -93,7 +86,7 @@ public class WallTentPhotoTests : SceneTest
     [Fact]
     public void APhotoSimulationShowsAnImageOfItsOwnAndABackgroundProductShowsAndRecordsItsImage()
     {
-        Begin();
+        BehindLicence();
         string image = Path.Combine(DataPath, "garden.png");
         File.WriteAllBytes(image, new Texture2D(3, 2).EncodeToPNG());
 
@@ -129,7 +122,7 @@ public class WallTentPhotoTests : SceneTest
     [Fact]
     public void WallsWithAnEmptyIdAreTheBasicWallsAndKeepTheirHeightWithoutASavedOne()
     {
-        Begin();
+        main = BehindLicence();
         main.configWalls("");
         Do("frames 1");
         Assert.Equal("755", Named("walls").GetComponent<ModelController>().elemento.id);
@@ -140,7 +133,7 @@ public class WallTentPhotoTests : SceneTest
     [Fact]
     public void TheWallBuilderWrapsFromTheFirstAnchorToTheLastAndBack()
     {
-        Begin();
+        main = BehindLicence();
         PergolaWithWallBuilder();
         GameObject arrow = main.wallOptions.arrow;
         Do("call wallOptions wallBuilder.searchNextPosition -1");
@@ -155,7 +148,7 @@ public class WallTentPhotoTests : SceneTest
     [Fact]
     public void AnEndPartFirstIsTurnedAndAnEndPartAfterOthersClosesTheTent()
     {
-        Begin();
+        main = BehindLicence();
         Do("call UIController MainController.loadMenu 0", "click btn_5", "call UIController MainController.setTentSize");
         Do("click Marquee 3 end");
         GameObject tent = Named("Marquee");

@@ -27,7 +27,8 @@ public static class ES3
 
     static Data Cached(string path)
     {
-        if (!cache.TryGetValue(FullPath(path), out Data data)) cache[FullPath(path)] = data = new Data();
+        string full = FullPath(path);
+        if (!cache.TryGetValue(full, out Data data)) cache[full] = data = new Data();
         return data;
     }
 
@@ -72,12 +73,11 @@ public static class ES3
 
 public class ES3Settings
 {
-    public ES3.Location location;
     public string path = "SaveFile.es3";
     // Members that are scene objects are always saved by reference here.
     public ES3.ReferenceMode memberReferenceMode = ES3.ReferenceMode.ByRef;
 
-    public ES3Settings(ES3.Location location) { this.location = location; }
+    public ES3Settings(ES3.Location location) { }
 }
 
 [AttributeUsage(AttributeTargets.Class)]
@@ -112,7 +112,7 @@ namespace ES3Internal
             Init();
             for (Type t = type; t != null && (t == type || typeof(Component).IsAssignableFrom(t)); t = t.BaseType)
             {
-                ES3Type found = types.Where(x => x.type == t).OrderByDescending(x => x.priority).FirstOrDefault();
+                ES3Type found = types.Where(x => x.type == t).MaxBy(x => x.priority);
                 if (found != null) return found;
             }
             ES3Type made = type.IsArray ? new ES3ArrayType(type, GetOrCreateES3Type(type.GetElementType()))

@@ -34,7 +34,7 @@ namespace Siccity.GLTFUtility
             var go = new GameObject(node.Name ?? "Node");
             go.transform.SetParent(parent, false);
             var t = node.LocalTransform;
-            go.transform.localPosition = new Vector3(-t.Translation.X, t.Translation.Y, t.Translation.Z);
+            go.transform.localPosition = Mirror(t.Translation);
             go.transform.localRotation = new Quaternion(t.Rotation.X, -t.Rotation.Y, -t.Rotation.Z, t.Rotation.W);
             go.transform.localScale = new Vector3(t.Scale.X, t.Scale.Y, t.Scale.Z);
             string tag = node.Extras?["tag"]?.ToString();
@@ -48,6 +48,8 @@ namespace Siccity.GLTFUtility
             foreach (Node c in node.VisualChildren) Build(c, go.transform, mats);
         }
 
+        static Vector3 Mirror(System.Numerics.Vector3 v) => new Vector3(-v.X, v.Y, v.Z);
+
         static GameObject Child(GameObject parent, string name)
         {
             var go = new GameObject(name);
@@ -58,9 +60,9 @@ namespace Siccity.GLTFUtility
         static void AddMesh(GameObject go, GMesh gm, MeshPrimitive p, Dictionary<SharpGLTF.Schema2.Material, Material> mats)
         {
             var mesh = new Mesh { name = gm.Name ?? go.name };
-            mesh.vertices = p.GetVertexAccessor("POSITION").AsVector3Array().Select(v => new Vector3(-v.X, v.Y, v.Z)).ToArray();
+            mesh.vertices = p.GetVertexAccessor("POSITION").AsVector3Array().Select(Mirror).ToArray();
             var nrm = p.GetVertexAccessor("NORMAL");
-            if (nrm != null) mesh.normals = nrm.AsVector3Array().Select(v => new Vector3(-v.X, v.Y, v.Z)).ToArray();
+            if (nrm != null) mesh.normals = nrm.AsVector3Array().Select(Mirror).ToArray();
             var uv = p.GetVertexAccessor("TEXCOORD_0");
             if (uv != null) mesh.uv = uv.AsVector2Array().Select(v => new Vector2(v.X, 1 - v.Y)).ToArray();
             mesh.triangles = p.GetTriangleIndices().SelectMany(f => new[] { f.A, f.C, f.B }).ToArray();

@@ -3,7 +3,6 @@
 // request finishes inside Request, so the promise it returns has already settled.
 using System;
 using System.Collections.Generic;
-using System.Linq;
 using System.Net.Http;
 using System.Text;
 using System.Threading;
@@ -28,20 +27,12 @@ namespace Proyecto26
     public class ResponseHelper
     {
         public long StatusCode;
-        public byte[] Data;
         public string Text;
-        public Dictionary<string, string> Headers = new Dictionary<string, string>();
     }
 
     public class RequestException : Exception
     {
-        public long StatusCode { get; }
-        public ResponseHelper Response { get; }
-        public RequestException(string message, long statusCode = 0, ResponseHelper response = null, Exception inner = null) : base(message, inner)
-        {
-            StatusCode = statusCode;
-            Response = response;
-        }
+        public RequestException(string message, Exception inner = null) : base(message, inner) { }
     }
 
     public static class RestClient
@@ -63,14 +54,14 @@ namespace Proyecto26
             }
             catch (Exception e)
             {
-                var error = new RequestException(options.Method + " " + options.Uri + " failed: " + e.Message, 0, null, e);
+                var error = new RequestException(options.Method + " " + options.Uri + " failed: " + e.Message, e);
                 if (options.EnableDebug) Debug.Log("RestClient " + error.Message);
                 promise.Reject(error);
                 return promise;
             }
             if (options.EnableDebug) Debug.Log("RestClient " + response.StatusCode + " " + response.Text);
             if (response.StatusCode >= 400)
-                promise.Reject(new RequestException("HTTP/1.1 " + response.StatusCode + " " + reason + (response.Text != "" ? ": " + response.Text : ""), response.StatusCode, response));
+                promise.Reject(new RequestException("HTTP/1.1 " + response.StatusCode + " " + reason + (response.Text != "" ? ": " + response.Text : "")));
             else
                 promise.Resolve(response);
             return promise;
@@ -97,12 +88,8 @@ namespace Proyecto26
             {
                 throw new TimeoutException("no answer within " + options.Timeout + " s");
             }
-            var response = new ResponseHelper { StatusCode = (long)answer.StatusCode };
-            response.Data = answer.Content.ReadAsByteArrayAsync().GetAwaiter().GetResult();
-            response.Text = Encoding.UTF8.GetString(response.Data);
-            foreach (var h in answer.Headers.Concat(answer.Content.Headers)) response.Headers[h.Key] = string.Join(", ", h.Value);
             reason = answer.ReasonPhrase;
-            return response;
+            return new ResponseHelper { StatusCode = (long)answer.StatusCode, Text = Encoding.UTF8.GetString(answer.Content.ReadAsByteArrayAsync().GetAwaiter().GetResult()) };
         }
     }
 }

@@ -68,6 +68,13 @@ namespace RSG {
             p.Progress(r.ReportProgress);
             p.Then(r.Resolve, r.Reject);
         }
+
+        // Both kinds of promise: onComplete runs however this one settles.
+        public IPromise ContinueWith(Func<IPromise> onComplete) {
+            var r = new Promise();
+            OnSettled(() => Guard(r, () => Follow(onComplete(), r)));
+            return r;
+        }
     }
 
     public class Promise<PromisedT> : PromiseBase, IPromise<PromisedT>, IPendingPromise<PromisedT> {
@@ -144,7 +151,7 @@ namespace RSG {
 
         public IPromise Catch(Action<Exception> onRejected) {
             var r = new Promise();
-            Subscribe(v => r.Resolve(), e => Guard(r, () => { onRejected(e); r.Resolve(); }));
+            Subscribe(v => r.Resolve(), e => Promise.Handle(r, e, onRejected));
             return r;
         }
 
@@ -207,12 +214,6 @@ namespace RSG {
         public IPromise<PromisedT> Finally(Action onComplete) {
             var r = new Promise<PromisedT>();
             Subscribe(v => Guard(r, () => { onComplete(); r.Resolve(v); }), e => Guard(r, () => { onComplete(); r.Reject(e); }));
-            return r;
-        }
-
-        public IPromise ContinueWith(Func<IPromise> onComplete) {
-            var r = new Promise();
-            OnSettled(() => Guard(r, () => Follow(onComplete(), r)));
             return r;
         }
 
@@ -321,12 +322,6 @@ namespace RSG {
         public IPromise Finally(Action onComplete) {
             var r = new Promise();
             Subscribe(() => Guard(r, () => { onComplete(); r.Resolve(); }), e => Guard(r, () => { onComplete(); r.Reject(e); }));
-            return r;
-        }
-
-        public IPromise ContinueWith(Func<IPromise> onComplete) {
-            var r = new Promise();
-            OnSettled(() => Guard(r, () => Follow(onComplete(), r)));
             return r;
         }
 

@@ -11,7 +11,7 @@ namespace RuntimeGizmos
     {
         public bool isEnabled = true;
         public bool isSnappingLocked;
-        public float movementSnap = 0.25f;
+        const float movementSnap = 0.25f;
 
         // The selection, in the order it was added; destroyed objects drop out.
         public List<Transform> targets { get; } = new List<Transform>();
@@ -19,14 +19,7 @@ namespace RuntimeGizmos
         Transform dragged;
         Vector3 dragStartHit, dragStartPosition;
 
-        public Transform mainTargetRoot
-        {
-            get
-            {
-                targets.RemoveAll(t => t == null);
-                return targets.Count > 0 ? targets[targets.Count - 1] : null;
-            }
-        }
+        public Transform mainTargetRoot => selectedSize() > 0 ? targets[targets.Count - 1] : null;
 
         public int selectedSize()
         {

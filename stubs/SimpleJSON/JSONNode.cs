@@ -11,8 +11,6 @@ namespace SimpleJSON
     {
         public abstract JSONNodeType Tag { get; }
         public virtual JSONNode this[string key] => JSONNull.Instance;
-        public virtual JSONNode this[int index] => JSONNull.Instance;
-        public virtual int Count => 0;
         // The text of a leaf (null for a JSON null); a container gives its JSON.
         public virtual string Value => ToString();
 
@@ -25,7 +23,6 @@ namespace SimpleJSON
             _ => double.TryParse(Value, NumberStyles.Float, CultureInfo.InvariantCulture, out double d) ? d : 0,
         };
         public int AsInt => (int)AsDouble;
-        public long AsLong => (long)AsDouble;
         public float AsFloat => (float)AsDouble;
         public bool AsBool => Tag switch
         {
@@ -46,9 +43,7 @@ namespace SimpleJSON
 
         public static implicit operator string(JSONNode n) => n?.Value;
         public static implicit operator int(JSONNode n) => n == null ? 0 : n.AsInt;
-        public static implicit operator long(JSONNode n) => n == null ? 0 : n.AsLong;
         public static implicit operator float(JSONNode n) => n == null ? 0 : n.AsFloat;
-        public static implicit operator double(JSONNode n) => n == null ? 0 : n.AsDouble;
         public static implicit operator bool(JSONNode n) => n != null && n.AsBool;
 
         // Compares by meaning: null nodes equal null, leaves equal their text, numbers, or bool.
@@ -96,7 +91,6 @@ namespace SimpleJSON
     {
         readonly List<KeyValuePair<string, JSONNode>> items = new List<KeyValuePair<string, JSONNode>>();
         public override JSONNodeType Tag => JSONNodeType.Object;
-        public override int Count => items.Count;
 
         public override JSONNode this[string key]
         {
@@ -106,8 +100,6 @@ namespace SimpleJSON
                 return JSONNull.Instance;
             }
         }
-
-        public override JSONNode this[int index] => index >= 0 && index < items.Count ? items[index].Value : JSONNull.Instance;
 
         // A repeated key replaces the earlier value in its place.
         public void Add(string key, JSONNode value)
@@ -137,8 +129,6 @@ namespace SimpleJSON
     {
         readonly List<JSONNode> items = new List<JSONNode>();
         public override JSONNodeType Tag => JSONNodeType.Array;
-        public override int Count => items.Count;
-        public override JSONNode this[int index] => index >= 0 && index < items.Count ? items[index] : JSONNull.Instance;
         public void Add(JSONNode value) => items.Add(value);
 
         // Each element comes with its index as key.

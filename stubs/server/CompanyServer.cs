@@ -24,15 +24,14 @@ public class CompanyServer : IDisposable
     // The project id each proposal was sent for (its Proposalid header).
     public Dictionary<string, string> ProposalProjects = new Dictionary<string, string>();
 
-    string dataDir;
+    string dataDir = Path.Combine(Path.GetDirectoryName(typeof(CompanyServer).Assembly.Location), "data");
     JsonNode catalog;
     HttpListener listener = new HttpListener();
     Thread thread;
 
-    public CompanyServer(int port, string dataDir = null)
+    public CompanyServer(int port)
     {
         BaseUrl = "http://127.0.0.1:" + port;
-        this.dataDir = dataDir ?? Path.Combine(Path.GetDirectoryName(typeof(CompanyServer).Assembly.Location), "data");
         listener.Prefixes.Add(BaseUrl + "/");
     }
 
@@ -77,7 +76,7 @@ public class CompanyServer : IDisposable
             ctx.Request.InputStream.CopyTo(ms);
             body = ms.ToArray();
         }
-        lock (Requests) Requests.Add(method + " " + path);
+        Requests.Add(method + " " + path);
         if (Log) Console.WriteLine(method + " " + path);
         string[] parts = path.Trim('/').Split('/');
         int status = 200;
@@ -110,13 +109,9 @@ public class CompanyServer : IDisposable
             try { quote = JsonNode.Parse(body); } catch (Exception) { }
             if (quote is JsonArray)
             {
-                string id;
-                lock (Proposals)
-                {
-                    id = (Proposals.Count + 1).ToString();
-                    Proposals[id] = quote.ToJsonString();
-                    ProposalProjects[id] = ctx.Request.Headers["Proposalid"];
-                }
+                string id = (Proposals.Count + 1).ToString();
+                Proposals[id] = quote.ToJsonString();
+                ProposalProjects[id] = ctx.Request.Headers["Proposalid"];
                 answer = Json(new JsonObject { ["success"] = true, ["id"] = int.Parse(id) });
             }
             else
@@ -126,20 +121,13 @@ public class CompanyServer : IDisposable
         }
         else if (method == "POST" && parts.Length == 3 && parts[0] == "api" && parts[1] == "proposal_image")
         {
-            lock (ProposalImages) ProposalImages[parts[2]] = body;
+            ProposalImages[parts[2]] = body;
             answer = Json(new JsonObject { ["success"] = true });
         }
         else if (method == "GET" && parts.Length == 2 && parts[0] == "assets" && File.Exists(Path.Combine(dataDir, "assets", parts[1])))
         {
             answer = File.ReadAllBytes(Path.Combine(dataDir, "assets", parts[1]));
-            switch (Path.GetExtension(parts[1]).ToLowerInvariant())
-            {
-                case ".png": type = "image/png"; break;
-                case ".jpg": case ".jpeg": type = "image/jpeg"; break;
-                case ".glb": type = "model/gltf-binary"; break;
-                case ".json": break;
-                default: type = "application/octet-stream"; break;
-            }
+            type = parts[1].EndsWith(".png") ? "image/png" : "model/gltf-binary";
         }
         else
         {

@@ -54,7 +54,6 @@ namespace UnityEngine
                 Engine.Call(this, value ? "OnEnable" : "OnDisable");
             }
         }
-        public bool isActiveAndEnabled { get { return enabledValue && owner != null && owner.activeInHierarchy; } }
         internal override bool Runs { get { return enabledValue; } }
     }
 
@@ -63,7 +62,6 @@ namespace UnityEngine
         public Coroutine StartCoroutine(IEnumerator routine) { return Engine.StartCoroutine(this, routine); }
         public void StopCoroutine(IEnumerator routine) { Engine.StopCoroutine(this, routine); }
         public void StopCoroutine(Coroutine routine) { if (routine != null) routine.done = true; }
-        public void StopAllCoroutines() { Engine.StopCoroutine(this, null); }
         public void Invoke(string method, float time) { StartCoroutine(InvokeLater(method, time)); }
         IEnumerator InvokeLater(string method, float time)
         {

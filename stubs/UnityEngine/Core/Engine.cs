@@ -120,7 +120,7 @@ namespace UnityEngine
         internal static void StopCoroutine(MonoBehaviour owner, IEnumerator routine)
         {
             foreach (Coroutine co in coroutines)
-                if (co.owner == owner && (routine == null || co.routine == routine)) co.done = true;
+                if (co.owner == owner && co.routine == routine) co.done = true;
         }
 
         /// <summary>Destroys every object and forgets every coroutine: a new, empty scene (tests).</summary>

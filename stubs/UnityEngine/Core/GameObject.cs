@@ -145,7 +145,5 @@ namespace UnityEngine
         {
             return Engine.SceneObjects().Where(g => g.activeInHierarchy && g.tag == tag).ToArray();
         }
-        public static GameObject FindWithTag(string tag) { return FindGameObjectsWithTag(tag).FirstOrDefault(); }
-        public static GameObject FindGameObjectWithTag(string tag) { return FindWithTag(tag); }
     }
 }

@@ -13,27 +13,20 @@ namespace UnityEngine
         Mouse0 = 323, Mouse1, Mouse2
     }
 
-    public enum TouchPhase { Began, Moved, Stationary, Ended, Canceled }
-
     public struct Touch
     {
-        public int fingerId;
         public Vector2 position;
         public Vector2 deltaPosition;
-        public TouchPhase phase;
-        public int tapCount;
     }
 
     public static class Input
     {
         static readonly bool[] held = new bool[3], down = new bool[3], up = new bool[3];
-        static readonly HashSet<KeyCode> keys = new HashSet<KeyCode>(), keysDown = new HashSet<KeyCode>(), keysUp = new HashSet<KeyCode>();
+        static readonly HashSet<KeyCode> keys = new HashSet<KeyCode>(), keysDown = new HashSet<KeyCode>();
         static float scroll;
         static Touch[] touchList = new Touch[0];
 
         public static Vector3 mousePosition { get; private set; }
-        public static bool touchSupported { get { return false; } }
-        public static bool multiTouchEnabled { get; set; }
         public static int touchCount { get { return touchList.Length; } }
         public static Touch GetTouch(int index) { return touchList[index]; }
         public static Touch[] touches { get { return (Touch[])touchList.Clone(); } }
@@ -41,10 +34,7 @@ namespace UnityEngine
         public static bool GetMouseButtonDown(int button) { return down[button]; }
         public static bool GetMouseButtonUp(int button) { return up[button]; }
         public static bool GetKey(KeyCode key) { return keys.Contains(key); }
-        public static bool GetKeyDown(KeyCode key) { return keysDown.Contains(key); }
-        public static bool GetKeyUp(KeyCode key) { return keysUp.Contains(key); }
         public static float GetAxis(string axis) { return axis == "Mouse ScrollWheel" ? scroll : 0f; }
-        public static bool anyKey { get { return keys.Count > 0 || held[0] || held[1] || held[2]; } }
 
         // What the host sets before a frame.
         public static void SetMousePosition(Vector3 position) { mousePosition = position; }
@@ -62,8 +52,7 @@ namespace UnityEngine
         internal static void EndFrame()
         {
             for (int i = 0; i < 3; i++) down[i] = up[i] = false;
-            keysUp.Clear();
-            foreach (KeyCode k in keysDown) { keys.Remove(k); keysUp.Add(k); }
+            foreach (KeyCode k in keysDown) keys.Remove(k);
             keysDown.Clear();
             scroll = 0;
         }
@@ -72,7 +61,6 @@ namespace UnityEngine
         {
             EndFrame();
             keys.Clear();
-            keysUp.Clear();
             for (int i = 0; i < 3; i++) held[i] = false;
             touchList = new Touch[0];
             mousePosition = Vector3.zero;

@@ -36,15 +36,6 @@ namespace UnityEngine
             if (go != null) go.transform.root.gameObject.keepOnLoad = true;
         }
 
-        public static T FindObjectOfType<T>() where T : Object { return FindObjectsOfType<T>().FirstOrDefault(); }
-        public static T[] FindObjectsOfType<T>() where T : Object
-        {
-            if (typeof(GameObject).IsAssignableFrom(typeof(T)))
-                return Engine.SceneObjects().Where(g => g.activeInHierarchy).Cast<T>().ToArray();
-            return Engine.SceneObjects().Where(g => g.activeInHierarchy)
-                .SelectMany(g => g.components).OfType<T>().ToArray();
-        }
-
         // Assets (materials, meshes, textures) are copied member by member with a new identity.
         protected virtual Object CloneAsset()
         {

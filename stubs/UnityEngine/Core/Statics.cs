@@ -11,7 +11,6 @@ namespace UnityEngine
     {
         public const float FrameTime = 1f / 60f;
         public static float deltaTime { get { return FrameTime; } }
-        public static float unscaledDeltaTime { get { return FrameTime; } }
         public static float time { get; private set; }
         public static int frameCount { get; private set; }
         internal static void Advance() { frameCount++; time += FrameTime; }
@@ -21,8 +20,6 @@ namespace UnityEngine
     public static class Debug
     {
         public static void Log(object message) { Console.WriteLine(message); }
-        public static void LogWarning(object message) { Console.WriteLine(message); }
-        public static void LogError(object message) { Console.WriteLine(message); }
         public static void LogException(Exception e) { Console.WriteLine(e.GetType().Name + ": " + e.Message + Environment.NewLine + e.StackTrace); }
     }
 

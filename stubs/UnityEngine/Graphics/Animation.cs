@@ -10,14 +10,12 @@ namespace UnityEngine
     {
         public bool legacy;
         public float length;
-        public float frameRate = 60f;
         public WrapMode wrapMode;
     }
 
     public class Animation : Behaviour
     {
         public AnimationClip clip;
-        public bool playAutomatically = true;
         public WrapMode wrapMode;
         [SerializeField] List<AnimationClip> m_Clips = new List<AnimationClip>();
         [SerializeField] List<string> m_Names = new List<string>();
@@ -48,7 +46,5 @@ namespace UnityEngine
             playing = c;
             return true;
         }
-
-        public bool isPlaying => playing != null;
     }
 }

@@ -13,9 +13,7 @@ namespace UnityEngine
         public float orthographicSize = 5f;
         public float fieldOfView = 60f;
         public float nearClipPlane = 0.3f;
-        public float farClipPlane = 1000f;
         public float depth;
-        public int cullingMask = -1;
         public CameraClearFlags clearFlags = CameraClearFlags.Skybox;
         public Color backgroundColor = new Color(0.192f, 0.302f, 0.475f, 0f);
         public RenderTexture targetTexture;
@@ -41,7 +39,6 @@ namespace UnityEngine
             get => aspectValue > 0f ? aspectValue : pixelHeight > 0 ? (float)pixelWidth / pixelHeight : 1f;
             set => aspectValue = value;
         }
-        public void ResetAspect() { aspectValue = 0f; }
 
         // Half the view's height at distance z in front of the camera.
         float HalfHeight(float z) => orthographic ? orthographicSize : z * (float)Math.Tan(fieldOfView * 0.5f * Mathf.Deg2Rad);
@@ -53,17 +50,9 @@ namespace UnityEngine
             return transform.position + transform.rotation * local;
         }
 
-        public Vector3 WorldToViewportPoint(Vector3 w)
-        {
-            Vector3 l = Quaternion.Inverse(transform.rotation) * (w - transform.position);
-            float h = HalfHeight(l.z);
-            return new Vector3(l.x / (h * aspect) * 0.5f + 0.5f, l.y / h * 0.5f + 0.5f, l.z);
-        }
-
         public Vector3 ViewportToScreenPoint(Vector3 v) => new Vector3(v.x * pixelWidth, v.y * pixelHeight, v.z);
         public Vector3 ScreenToViewportPoint(Vector3 p) => new Vector3(p.x / pixelWidth, p.y / pixelHeight, p.z);
         public Vector3 ScreenToWorldPoint(Vector3 p) => ViewportToWorldPoint(ScreenToViewportPoint(p));
-        public Vector3 WorldToScreenPoint(Vector3 w) => ViewportToScreenPoint(WorldToViewportPoint(w));
 
         // From the near plane, along the view (orthographic) or away from the eye (perspective).
         public Ray ViewportPointToRay(Vector3 v)

@@ -8,8 +8,6 @@ namespace UnityEngine
     {
         public LightType type = LightType.Point;
         public Color color = Color.white;
-        public float intensity = 1f;
-        public float range = 10f;
         public LightShadows shadows = LightShadows.None;
     }
 }

@@ -24,7 +24,6 @@ namespace UnityEngine
 
         public void SetPosition(int index, Vector3 position) { Points[index] = position; }
         public Vector3 GetPosition(int index) => Points[index];
-        public void SetPositions(Vector3[] positions) { Array.Copy(positions, Points, Math.Min(positions.Length, Points.Length)); }
 
         public override Bounds bounds
         {

@@ -19,7 +19,6 @@ namespace UnityEngine
         public Vector3[] normals { get => Copy(m_Normals); set => m_Normals = Copy(value); }
         public Vector2[] uv { get => Copy(m_UV); set => m_UV = Copy(value); }
         public int[] triangles { get => Copy(m_Triangles); set { m_Triangles = Copy(value); RecalculateBounds(); } }
-        public int vertexCount => m_Vertices.Length;
         public Bounds bounds { get => m_Bounds; set => m_Bounds = value; }
 
         public void Clear()

@@ -37,13 +37,9 @@ namespace UnityEngine
 
         public TextureFormat format => m_Format;
 
-        public Color[] GetPixels() => Array.ConvertAll(pixels, c => (Color)c);
-        public void SetPixels(Color[] colors) { for (int i = 0; i < Math.Min(colors.Length, pixels.Length); i++) pixels[i] = colors[i]; }
         public Color GetPixel(int x, int y) => w == 0 || h == 0 ? Color.clear : (Color)pixels[Mathf.Clamp(y, 0, h - 1) * w + Mathf.Clamp(x, 0, w - 1)];
-        public void SetPixel(int x, int y, Color c) { if (x >= 0 && y >= 0 && x < w && y < h) pixels[y * w + x] = c; }
 
         // Would upload the pixels to the graphics card; there is none.
-        public void Apply(bool updateMipmaps = true, bool makeNoLongerReadable = false) { }
 
         // Replaces size and pixels with the decoded PNG or JPG; false when the data is no image.
         public bool LoadImage(byte[] data, bool markNonReadable = false)
@@ -113,6 +109,5 @@ namespace UnityEngine
         public static RenderTexture active { get; set; }
 
         public bool Create() => true;
-        public void Release() { }
     }
 }

@@ -37,17 +37,5 @@ namespace UnityEngine
             color = new Color32((byte)(v >> 24), (byte)(v >> 16), (byte)(v >> 8), (byte)v);
             return true;
         }
-
-        public static string ToHtmlStringRGB(Color c)
-        {
-            Color32 k = c;
-            return $"{k.r:X2}{k.g:X2}{k.b:X2}";
-        }
-
-        public static string ToHtmlStringRGBA(Color c)
-        {
-            Color32 k = c;
-            return $"{k.r:X2}{k.g:X2}{k.b:X2}{k.a:X2}";
-        }
     }
 }

@@ -27,7 +27,6 @@ namespace UnityEngine
         public Vector3 normal { get => m_Normal; set => m_Normal = value; }
         public float distance { get => m_Distance; set => m_Distance = value; }
 
-        public float GetDistanceToPoint(Vector3 p) => Vector3.Dot(m_Normal, p) + m_Distance;
 
         // True when the ray meets the plane in front of its origin; enter is the distance along it.
         public bool Raycast(Ray ray, out float enter)
