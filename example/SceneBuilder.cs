@@ -148,6 +148,8 @@ namespace Example
             main.menuCatalogue = Obj("menuCatalogue", canvas, false);
             GameObject menuContent = Obj("menuContent", main.menuCatalogue);
             main.menuItem = Button("menuItem", menuContent, false, "");
+            // The catalogue button's editor wiring: open the menu at its root.
+            login.catalogButton.GetComponent<Button>().onClick.AddListener(() => { main.menuCatalogue.SetActive(true); main.loadMenu(0); });
 
             main.menuPhotoCatalogue = Obj("menuPhotoCatalogue", canvas, false);
             Label("menuPhotoTitle", main.menuPhotoCatalogue);
