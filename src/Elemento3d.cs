@@ -12,7 +12,7 @@ public class Elemento3d
     public string categoria_id;
     public string subcategoria;
     public string link_imagen;
-    public string link_assets;
+    public string link_assets = "";
     public string link_assets_mat;
     public string link_assets_alt;
     public string config = "";

@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.IO;
 using System.Linq;
 using Newtonsoft.Json;
 using UnityEngine;
@@ -27,6 +28,10 @@ public class ModelController : MonoBehaviour
     public void init(Elemento3d elemento)
     {
         this.elemento = elemento;
+        // A saved project keeps only the dictionary, null for a model with no material yet: a
+        // loaded model gets an empty one and the JSON form that the next save reads.
+        if (elemento.appliedmateriales == null) elemento.appliedmateriales = new Dictionary<string, Material_Item>();
+        if (string.IsNullOrEmpty(elemento.appliedmaterialsjson)) elemento.appliedmaterialsjson = JsonConvert.SerializeObject(elemento.appliedmateriales);
         configs = new Dictionary<string, List<GameObject>>();
         objectPositions = new List<GameObject>();
         objectPositions2 = new List<GameObject>();
@@ -67,17 +72,28 @@ public class ModelController : MonoBehaviour
     /// <summary>
     /// Loads the material's texture on every part whose tag is the material's tag or whose name
     /// contains it; with save, records it in appliedmateriales under its aplicacion (its tag when
-    /// that is empty), so the same material applied again replaces its entry.
+    /// that is empty), so the same material applied again replaces its entry. An image that a
+    /// project's save wrote in persistentDataPath is put on the parts from that file.
     /// </summary>
     public void changeTextureTag(Material_Item material, bool save)
     {
         MainController main = GameObject.Find("UIController").GetComponent<MainController>();
         string tag = material.tag ?? "";
+        string saved = Path.Combine(Application.persistentDataPath, material.image_url ?? "");
         foreach (Renderer part in parts(true))
         {
             if (part.tag == tag || part.name.Contains(tag))
             {
-                main.StartCoroutine(main.loadTextureFromUrl(material, part.gameObject, "material" + material.id));
+                if (File.Exists(saved))
+                {
+                    var image = new Texture2D(2, 2);
+                    image.LoadImage(File.ReadAllBytes(saved));
+                    part.material.mainTexture = image;
+                }
+                else
+                {
+                    main.StartCoroutine(main.loadTextureFromUrl(material, part.gameObject, "material" + material.id));
+                }
             }
         }
         if (save)

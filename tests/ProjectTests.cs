@@ -1,3 +1,4 @@
+using System;
 using System.IO;
 using System.Linq;
 using Newtonsoft.Json.Linq;
@@ -128,6 +129,48 @@ public class ProjectTests : SceneTest
         Assert.Equal("101(2.50, 0.00, -1.50) 102(0.00, 0.00, 0.00)", Models());
         Assert.Equal(new Vector3(4, 1, 4), Named("boundaries").transform.localScale);
         Assert.Equal("P2", Named("Models").GetComponent<proyectData>().projectId);
+    }
+
+    [Fact]
+    public void ALoadedProjectShowsItsFloorImageAndRecordsAMaterialThatTheNextSaveHolds()
+    {
+        BehindLicence();
+        string image = Path.Combine(DataPath, "garden.png");
+        File.WriteAllBytes(image, new Texture2D(3, 2).EncodeToPNG());
+        Category("2");
+        Do("click 101", "call UIController MainController.loadMenu 0", "click btn_4");
+        Console.SetIn(new StringReader(image + "\n"));
+        Do("click 203");
+        Save("casa");
+        Do("call UIController MainController.clearAllModels");
+        Open("casa");
+        Assert.Equal(3, Named("203").GetComponent<Renderer>().material.mainTexture.width);
+        Do("call UIController MainController.materialPanelSetEnabled true", "call UIController MainController.loadMaterialModels 101",
+            "click 2", "call UIController MainController.setProductDescription 101");
+        Assert.Contains("productDescText: TOP:Walnut", Screen());
+        Save("casa");
+        JObject file = JObject.Parse(File.ReadAllText(Path.Combine(DataPath, "casa.3dl")));
+        Assert.Equal("Walnut", (string)file.SelectToken("$..appliedmateriales.Top.nombre"));
+        Assert.True(File.Exists(Path.Combine(DataPath, (string)file.SelectToken("$..appliedmateriales.BACKGROUND_IMAGE.image_url"))));
+    }
+
+    [Fact]
+    public void AnEs3ProjectWithATentSavesAndLoadsBack()
+    {
+        Config.ES3_SAVE = true;
+        try
+        {
+            BehindLicence();
+            Do("call UIController MainController.loadMenu 0", "click btn_5", "call UIController MainController.setTentSize", "click Marquee 3 module");
+            Save("casa");
+            Assert.Contains("notificationTitle: Project Saved", Screen());
+            Do("call UIController MainController.clearAllModels");
+            Open("casa");
+            GameObject tent = Named("Marquee");
+            Assert.True(tent.GetComponent<ModelController>().isTent);
+            Assert.Equal("402", tent.transform.GetChild(0).name);
+        }
+        finally { Config.ES3_SAVE = false; }
     }
 
     [Fact]
