@@ -58,11 +58,13 @@ namespace Example
         /// <summary>Builds the whole scene inactive, wires it, then activates it as a scene load does.</summary>
         public static void Build()
         {
-            // Roots are built inactive, so no Awake runs before the scene is wired.
+            // Roots are built inactive, so no Awake runs before the scene is wired; each is kept
+            // when a product's scene loads.
             var roots = new System.Collections.Generic.List<GameObject>();
             GameObject root(string name, params Type[] components)
             {
                 GameObject go = Obj(name, null, false, components);
+                go.AddComponent<DontDestroy>();
                 roots.Add(go);
                 return go;
             }
@@ -82,12 +84,13 @@ namespace Example
             Camera top = Cam("top", cameras, new Vector3(0, 10, 0), new Vector3(90, 0, 0), typeof(TransformGizmo), typeof(PanZoom));
             top.orthographic = true;
             top.orthographicSize = 9;
-            top.gameObject.tag = "MainCamera";
             Camera cam3d = Cam("Cam3d", cameras, new Vector3(0, 5, -10), new Vector3(25, 0, 0), typeof(TransformGizmo), typeof(Camera3DController), typeof(NavigateToPoint));
             Camera live = Cam("live", cameras, new Vector3(0, 1.5f, -3), new Vector3(30, 0, 0), typeof(TransformGizmo), typeof(ARSession), typeof(ARRaycastManager), typeof(ArLocator));
             Camera photo = Cam("photo", cameras, new Vector3(0, 1.5f, -8), Vector3.zero, typeof(TransformGizmo), typeof(PhotoCameraController));
             Camera catalogue = Cam("catalogue", cameras, new Vector3(0, 2, -6), new Vector3(15, 0, 0), typeof(TransformGizmo), typeof(Camera3DController));
             GameObject zoomCamera = Obj("zoomCamera", cameras, true, typeof(ZoomCameraController));
+            // Every view's camera is the main camera while it is the one shown.
+            foreach (Camera c in new[] { top, cam3d, live, photo, catalogue }) c.gameObject.tag = "MainCamera";
             foreach (Camera c in new[] { cam3d, live, photo, catalogue }) c.gameObject.SetActive(false);
 
             // The floor, its grid and walls.
@@ -137,8 +140,11 @@ namespace Example
             main.lockBtn = Button("lockBtn", generalUI);
             main.enable3dbtn = Button("enable3dbtn", generalUI);
             main.disable3dbtn = Button("disable3dbtn", generalUI, false);
+            // The live-view (AR) buttons: a computer never uses them.
             arCheck.liveBtn1 = Button("liveBtn1", generalUI);
             arCheck.liveBtn2 = Button("liveBtn2", generalUI);
+            arCheck.liveBtn1.AddComponent<DisableForPC>();
+            arCheck.liveBtn2.AddComponent<DisableForPC>();
             main.bntOptions = Obj("bntOptions", generalUI, false);
             main.btnMaterials = Button("btnMaterials", main.bntOptions);
             main.btnText = Button("btnText", main.bntOptions);

@@ -14,6 +14,20 @@ public class ViewTests : SceneTest
         Assert.True(Vector3.Distance(expected, actual) < within, expected + " != " + actual);
 
     [Fact]
+    public void TheMeasuringToolsLabelFacesTheCameraOfEveryView()
+    {
+        BehindLicence();
+        Do("call UIController MainController.loadMenu 0", "click btn_4", "click 201");
+        Transform label = Named("201").GetComponentInChildren<FollowCameraUI>().transform;
+        foreach (string view in new[] { "cam3d", "photo", "live", "catalogue", "top" })
+        {
+            Do(UI + "switchCameraState " + view, "frames 2");
+            Assert.Equal(0, Quaternion.Angle(Cams.currentCamera.transform.rotation, label.rotation), 1);
+        }
+        Assert.DoesNotContain("Exception", Output);
+    }
+
+    [Fact]
     public void EachCameraSwitchLeavesExactlyOneCameraActiveAndTheARSessionRunsOnlyLive()
     {
         Start();
