@@ -56,6 +56,22 @@ public class CatalogueTests : SceneTest
     }
 
     [Fact]
+    public void SceneProductEndsUnderModelsWithoutTheScenesCameraLightAndOtherRoot()
+    {
+        BehindLicence();
+        var roots = Engine.RootObjects().ToList();
+        Category("2");
+        Do("click 104");
+        GameObject gazebo = Named("104");
+        Assert.Same(Named("Models").transform, gazebo.transform.parent);
+        Assert.NotNull(gazebo.GetComponent<ModelController>());
+        Assert.Equal(new[] { "roof", "post" }, gazebo.GetComponentsInChildren<MeshFilter>().Select(m => m.name));
+        Assert.Empty(gazebo.GetComponentsInChildren<Camera>(true));
+        Assert.Empty(gazebo.GetComponentsInChildren<Light>(true));
+        Assert.Equal(roots, Engine.RootObjects());
+    }
+
+    [Fact]
     public void LabelToolIsPlacedAndItsTextChanged()
     {
         MainController main = BehindLicence();

@@ -73,16 +73,32 @@ namespace UnityEngine.SceneManagement
     public struct Scene
     {
         public string name { get; internal set; }
-        public GameObject[] GetRootGameObjects() { return Engine.RootObjects().ToArray(); }
+        // The roots that DontDestroyOnLoad does not keep: Unity keeps those apart.
+        public GameObject[] GetRootGameObjects() { return Engine.RootObjects().Where(g => !g.keepOnLoad).ToArray(); }
     }
 
-    // Unity's scene files cannot be read by the engine stand-in: the one scene is the host's.
+    // Unity's scene files cannot be read by the engine stand-in: a scene is one that a loaded asset
+    // bundle holds in the stand-in's text form (see AssetBundle).
     public static class SceneManager
     {
         public static Scene GetActiveScene() { return new Scene { name = "Main" }; }
+
+        /// <summary>
+        /// Single: removes the roots that DontDestroyOnLoad does not keep, builds the bundle's roots
+        /// (as *.prefab.json), then every behaviour gets OnLevelWasLoaded with the scene's build
+        /// index, -1 for a scene of an asset bundle.
+        /// </summary>
         public static void LoadScene(string sceneName, LoadSceneMode mode)
         {
-            throw new NotSupportedException("The engine stand-in cannot read Unity scene files: " + sceneName);
+            AssetBundle bundle = AssetBundle.loaded.LastOrDefault(b => b.scene == sceneName)
+                ?? throw new NotSupportedException("No loaded asset bundle holds the scene " + sceneName);
+            if (mode == LoadSceneMode.Single)
+                foreach (GameObject go in GetActiveScene().GetRootGameObjects()) Object.DestroyImmediate(go);
+            foreach (JObject json in bundle.roots)
+                Object.Instantiate(PrefabLoader.Load(json)).name = (string)json["name"] ?? "";
+            foreach (GameObject go in Engine.SceneObjects().Where(g => g.activeInHierarchy).ToList())
+                foreach (MonoBehaviour b in go.GetComponents<MonoBehaviour>())
+                    Engine.Call(b, "OnLevelWasLoaded", -1);
         }
     }
 }

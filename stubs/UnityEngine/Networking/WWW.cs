@@ -1,8 +1,13 @@
 // Stand-in for Unity's WWW and AssetBundle (engine stand-in, written for this project; not Unity's
 // code). WWW downloads through UnityWebRequest (finished when made). Unity's asset bundles cannot
-// be read here: an AssetBundle made from any bytes holds no scene and no assets.
+// be read here: an asset bundle is the stand-in's text form, {"scene": "<name>", "roots": [objects
+// as in *.prefab.json]}, which holds that scene; any other bytes hold no scene and no assets.
 using System;
+using System.Collections.Generic;
 using System.Net;
+using System.Text;
+using Newtonsoft.Json;
+using Newtonsoft.Json.Linq;
 using UnityEngine.Networking;
 
 namespace UnityEngine
@@ -41,9 +46,26 @@ namespace UnityEngine
 
     public class AssetBundle : Object
     {
-        public static AssetBundle LoadFromMemory(byte[] binary) { return new AssetBundle(); }
-        public bool isStreamedSceneAssetBundle { get { return false; } }
-        public string[] GetAllScenePaths() { return new string[0]; }
-        public void Unload(bool unloadAllLoadedObjects) { DestroyImmediate(this); }
+        // The bundles loaded and not unloaded: SceneManager.LoadScene builds a scene from them.
+        internal static readonly List<AssetBundle> loaded = new List<AssetBundle>();
+        internal string scene;
+        internal JArray roots;
+
+        public static AssetBundle LoadFromMemory(byte[] binary)
+        {
+            var bundle = new AssetBundle();
+            try
+            {
+                JObject json = JObject.Parse(Encoding.UTF8.GetString(binary));
+                bundle.scene = (string)json["scene"];
+                bundle.roots = json["roots"] as JArray ?? new JArray();
+            }
+            catch (JsonException) { }
+            loaded.Add(bundle);
+            return bundle;
+        }
+        public bool isStreamedSceneAssetBundle { get { return scene != null; } }
+        public string[] GetAllScenePaths() { return scene != null ? new[] { "Assets/" + scene + ".unity" } : new string[0]; }
+        public void Unload(bool unloadAllLoadedObjects) { loaded.Remove(this); DestroyImmediate(this); }
     }
 }
