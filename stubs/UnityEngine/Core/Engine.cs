@@ -39,7 +39,7 @@ namespace UnityEngine
             Input.EndFrame();
         }
 
-        static List<Component> Behaviours()
+        internal static List<Component> Behaviours()
         {
             return SceneObjects().Where(g => g.activeInHierarchy).SelectMany(g => g.components)
                 .Where(c => c is MonoBehaviour).ToList();

@@ -96,9 +96,7 @@ namespace UnityEngine.SceneManagement
                 foreach (GameObject go in GetActiveScene().GetRootGameObjects()) Object.DestroyImmediate(go);
             foreach (JObject json in bundle.roots)
                 Object.Instantiate(PrefabLoader.Load(json)).name = (string)json["name"] ?? "";
-            foreach (GameObject go in Engine.SceneObjects().Where(g => g.activeInHierarchy).ToList())
-                foreach (MonoBehaviour b in go.GetComponents<MonoBehaviour>())
-                    Engine.Call(b, "OnLevelWasLoaded", -1);
+            foreach (Component b in Engine.Behaviours()) Engine.Call(b, "OnLevelWasLoaded", -1);
         }
     }
 }
