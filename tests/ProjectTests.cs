@@ -169,6 +169,8 @@ public class ProjectTests : SceneTest
             GameObject tent = Named("Marquee");
             Assert.True(tent.GetComponent<ModelController>().isTent);
             Assert.Equal("402", tent.transform.GetChild(0).name);
+            Assert.Same(Named("projectsPanel").GetComponent<LoadSaveController>().mainGameObject.transform, tent.transform.parent);
+            Assert.Single(Engine.RootObjects(), g => g.name == "Models");
         }
         finally { Config.ES3_SAVE = false; }
     }

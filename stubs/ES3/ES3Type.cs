@@ -2,7 +2,10 @@
 // the built-in ES3Type_* instances they name, ES3Writer and ES3Reader (written for this project from
 // the callers; not the asset's code). Values become JSON tokens; scene objects met inside a saved
 // value (GameObjects, components) are written as their id and found again among the objects loaded
-// from the same file.
+// from the same file. The stand-in's instance ids stand for Easy Save's reference ids: a saved
+// GameObject whose object is still in the scene (the same id and the saved name) is loaded into
+// it, as Easy Save does by reference id; every other one is made new. The example builds the scene
+// the same way at each start, so its objects keep their ids from start to start.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -235,33 +238,43 @@ public class ES3Type_GameObject : ES3Type
         writer.token = o;
     }
 
-    // Every object of the hierarchy is made first, then the components are read, so references
-    // among them resolve; each object takes its saved active state last.
+    // Every object of the hierarchy is found in the scene or made first, then the components are
+    // read, so references among them resolve; each object takes its saved active state last.
     public override object Read<T>(ES3Reader reader)
     {
         var fill = new List<Action>();
-        GameObject go = Build((JObject)reader.value, null, reader, fill);
+        var scene = Engine.SceneObjects().ToDictionary(g => (long)g.GetInstanceID());
+        GameObject go = Build((JObject)reader.value, null, reader, fill, scene);
         foreach (Action a in fill) a();
         return go;
     }
 
-    static GameObject Build(JObject o, Transform parent, ES3Reader reader, List<Action> fill)
+    static GameObject Build(JObject o, Transform parent, ES3Reader reader, List<Action> fill, Dictionary<long, GameObject> scene)
     {
-        var go = new GameObject((string)o["name"]) { tag = (string)o["tag"], layer = (int)o["layer"] };
-        go.SetActive(false);
+        if (!scene.TryGetValue((long)o["id"], out GameObject go) || go.name != (string)o["name"])
+        {
+            go = new GameObject((string)o["name"]);
+            go.SetActive(false);
+        }
+        go.tag = (string)o["tag"];
+        go.layer = (int)o["layer"];
         reader.data.refs[(long)o["id"]] = go;
-        go.transform.SetParent(parent, false);
+        if (parent != null && go.transform.parent != parent) go.transform.SetParent(parent, false);
         go.transform.localPosition = (Vector3)reader.Value(o["position"], typeof(Vector3), null);
         go.transform.localRotation = (Quaternion)reader.Value(o["rotation"], typeof(Quaternion), null);
         go.transform.localScale = (Vector3)reader.Value(o["scale"], typeof(Vector3), null);
+        // A saved component is read into one of its type that the object has and no other saved
+        // component took, else into a new one.
+        var taken = new List<Component>();
         foreach (JObject c in o["components"])
         {
             Type type = typeof(ES3).Assembly.GetType((string)c["type"]);
-            Component component = go.AddComponent(type);
+            Component component = go.components.FirstOrDefault(x => x.GetType() == type && !taken.Contains(x)) ?? go.AddComponent(type);
+            taken.Add(component);
             reader.data.refs[(long)c["id"]] = component;
             fill.Add(() => ((ES3ComponentType)ES3TypeMgr.GetOrCreateES3Type(type)).ReadInto(reader, c["value"], component));
         }
-        foreach (JObject child in o["children"]) Build(child, go.transform, reader, fill);
+        foreach (JObject child in o["children"]) Build(child, go.transform, reader, fill, scene);
         fill.Add(() => go.SetActive((bool)o["active"]));
         return go;
     }
