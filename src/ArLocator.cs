@@ -51,7 +51,7 @@ public class ArLocator : MonoBehaviour
     void UpdatePlacementPose()
     {
         // Aims 20% up from the screen bottom, horizontally centred.
-        Vector3 screenCenter = Camera.current.ViewportToScreenPoint(new Vector3(0.5f, 0.2f));
+        Vector3 screenCenter = Camera.main.ViewportToScreenPoint(new Vector3(0.5f, 0.2f));
         var hits = new List<ARRaycastHit>();
         aRRaycastManager.Raycast(screenCenter, hits, TrackableType.Planes);
 

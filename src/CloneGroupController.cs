@@ -42,6 +42,18 @@ public class CloneGroupController : MonoBehaviour
             temp.transform.position = new Vector3(temp.transform.position.x + (i * (distRow * (rows / Mathf.Abs(rows)))), temp.transform.position.y, temp.transform.position.z);
 
         }
+
+        // |cols| copies are laid along world z in the same way, distCol apart.
+        for (int i = 1; i <= Mathf.Abs(cols); i++)
+        {
+
+            GameObject temp = Instantiate(mainModel.gameObject, transform);
+            temp.transform.position = mainModel.transform.position;
+            temp.name = mainModel.name;
+
+            temp.transform.position = new Vector3(temp.transform.position.x, temp.transform.position.y, temp.transform.position.z + (i * (distCol * (cols / Mathf.Abs(cols)))));
+
+        }
     }
 
 }

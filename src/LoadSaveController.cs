@@ -370,6 +370,9 @@ public class LoadSaveController : MonoBehaviour
     {
         loadingPanel.SetActive(true); 
 
+        if(projectName!=null)
+        projectName.text = pathProject.Replace(".es3","");
+
         StartCoroutine(loadingSceneEs(pathProject));
     }
 

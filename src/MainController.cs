@@ -391,9 +391,9 @@ public class MainController : MonoBehaviour
     public void searchMaterials (string value) {
         Debug.Log (value);
         if (value.Length >= 2 && lastModelOpened != null) {
-            loadMaterialModels (lastModelOpened, value);
+            loadMaterialModels (lastModelOpened, value.ToLower());
         }
-        else {
+        else if (lastModelOpened != null) {
             loadMaterialModels (lastModelOpened, "");
         }
     }
@@ -497,7 +497,7 @@ public class MainController : MonoBehaviour
                 loadingController.hideLoader();
                 loadMaterialsUI(element, search);
 
-            });
+            }).Catch(err => loadingController.hideLoader());
         }
         else
         {
@@ -558,6 +558,7 @@ public class MainController : MonoBehaviour
         {
             JSONNode config = JSON.Parse(element.elemento.config);
             optionsModel.buttonLocate.GetComponentInChildren<Text>().text = "Set " + (string)config["localizador_elemento"]["name"];
+            optionsModel.buttonLocate.GetComponent<Button>().onClick.RemoveAllListeners();
             optionsModel.buttonLocate.GetComponent<Button>().onClick.AddListener(() => accionMenuFotoUbicacion((string)config["localizador_elemento"]["menu"], (string)config["localizador_elemento"]["cat"], element.objectPositions));
             optionsModel.buttonLocate.SetActive(true);
         }
@@ -570,6 +571,7 @@ public class MainController : MonoBehaviour
         {
             JSONNode config = JSON.Parse(element.elemento.config);
             optionsModel.buttonLocate2.GetComponentInChildren<Text>().text = "Set " + (string)config["localizador_elemento2"]["name"];
+            optionsModel.buttonLocate2.GetComponent<Button>().onClick.RemoveAllListeners();
             optionsModel.buttonLocate2.GetComponent<Button>().onClick.AddListener(() => accionMenuFotoUbicacion((string)config["localizador_elemento2"]["menu"], (string)config["localizador_elemento2"]["cat"], element.objectPositions2));
             optionsModel.buttonLocate2.SetActive(true);
         }
@@ -582,6 +584,7 @@ public class MainController : MonoBehaviour
         {
             JSONNode config = JSON.Parse(element.elemento.config);
             optionsModel.buttonLocate3.GetComponentInChildren<Text>().text = "Set " + (string)config["localizador_elemento3"]["name"];
+            optionsModel.buttonLocate3.GetComponent<Button>().onClick.RemoveAllListeners();
             optionsModel.buttonLocate3.GetComponent<Button>().onClick.AddListener(() => accionMenuFotoUbicacion((string)config["localizador_elemento3"]["menu"], (string)config["localizador_elemento3"]["cat"], element.objectPositions3));
             optionsModel.buttonLocate3.SetActive(true);
         }
@@ -1230,20 +1233,17 @@ public class MainController : MonoBehaviour
             if (mode3DSet)
             {
                 model.GetComponent<ModelController>().modelTo3d();
-                disable3dbtn.SetActive(false);
-                enable3dbtn.SetActive(true);
-                mode3d = mode3DSet;
             }
             else
             {
                 model.GetComponent<ModelController>().modelToOutlines();
-                disable3dbtn.SetActive(true);
-                enable3dbtn.SetActive(false);
-                mode3d = mode3DSet;
             }
 
             
         }
+        disable3dbtn.SetActive(!mode3DSet);
+        enable3dbtn.SetActive(mode3DSet);
+        mode3d = mode3DSet;
         loadingController.hideLoader();
         // hide the loader because it is over
         yield return null;
@@ -1370,7 +1370,7 @@ public class MainController : MonoBehaviour
             if (coroutine !=null) {
                 StopCoroutine(coroutine);
             }
-            coroutine = cargarMenuFotos(lastMenuLoaded, value);
+            coroutine = cargarMenuFotos(lastMenuLoaded, value.ToLower());
             StartCoroutine(coroutine);
         }
         else {
@@ -1556,6 +1556,7 @@ public class MainController : MonoBehaviour
                 }
 
             }
+            www.Dispose();
         }
 
 
@@ -1691,7 +1692,7 @@ public class MainController : MonoBehaviour
             assetBundle = bundleWWW.assetBundle;
 
             print("url:" + sceneURL + platform);
-            if (string.IsNullOrEmpty(bundleWWWAsset.error))
+            if (string.IsNullOrEmpty(bundleWWW.error))
             {
 
 
@@ -1892,7 +1893,7 @@ public class MainController : MonoBehaviour
     private void Update()
     {
 
-        if (Input.GetKey(KeyCode.Escape))
+        if (Input.GetKeyDown(KeyCode.Escape))
         {
             exitNotification.showNotification("Salir", "Deseas salir?");
         }
@@ -1907,7 +1908,7 @@ public class MainController : MonoBehaviour
         {
             // Get all Materials from the current Renderer component.
             bool existsMaterial = false;
-            Material[] materialArray = new Material[rendr.materials.Length];
+            Material[] materialArray = rendr.materials;
 
 
             for (int i = 0; i < rendr.materials.Length; i++)
@@ -2054,7 +2055,7 @@ public class MainController : MonoBehaviour
             Debug.Log(r.nombre);
             itemBase.id = r.id;
             itemBase.config = r.config;
-            itemBase.materiales = r.materiales;
+            itemBase.materiales = new List<Material_Item>(r.materiales);
             //cargar un material por asset bundle
             Material_Item ms = new Material_Item();
             ms.id = "1";

@@ -49,9 +49,9 @@ public class ZoomCameraController : MonoBehaviour {
                 zoompanel.gameObject.SetActive(true);
             }
             Vector3 mp = Input.mousePosition;
-            // ScreenToWorldPoint reads z as distance from the camera, so this object's z is used
-            // as that distance.
-            mp.z = transform.position.z;
+            // ScreenToWorldPoint reads z as distance from the camera, so this object's depth in
+            // front of the camera is used as that distance.
+            mp.z = Vector3.Dot(transform.position - Camera.main.transform.position, Camera.main.transform.forward);
             Vector3 objectPos = Camera.main.ScreenToWorldPoint(mp);
             transform.position = objectPos;
             //Detect if finger raises

@@ -69,6 +69,13 @@ public class CatalogueTests : SceneTest
         Assert.Empty(gazebo.GetComponentsInChildren<Camera>(true));
         Assert.Empty(gazebo.GetComponentsInChildren<Light>(true));
         Assert.Equal(roots, Engine.RootObjects());
+
+        string bundle = Path.Combine(Path.GetDirectoryName(typeof(CompanyServer).Assembly.Location), "data", "assets", "gazebo_windows");
+        File.Move(bundle, bundle + ".off"); // the scene bundle fails, its assets load
+        try { Do("call UIController MainController.clearAllModels"); Category("2"); Do("click 104"); }
+        finally { File.Move(bundle + ".off", bundle); }
+        Assert.False(Named("loaderPanel").activeSelf);
+        Assert.DoesNotContain("NullReferenceException", Output);
     }
 
     [Fact]

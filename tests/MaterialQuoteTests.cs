@@ -180,9 +180,9 @@ public class MaterialQuoteTests : SceneTest
     }
 
     [Fact]
-    public void AnUnreachableServerShowsTheNotificationForATextureAndAQuote()
+    public void AnUnreachableServerShowsTheNotificationForATextureAndAQuoteAndHidesTheLoaderForMaterials()
     {
-        Table();
+        ModelController table = Table();
         Do("click btnMaterials");
         Server.Dispose();
         Do("click 2");
@@ -190,6 +190,9 @@ public class MaterialQuoteTests : SceneTest
         Assert.False(Named("loaderPanel").activeSelf);
         Do("call UIController MainController.sendQuote");
         Assert.Contains("notificationMessage:  2 No se pudo generar la cotización", Screen());
+        Assert.False(Named("loaderPanel").activeSelf);
+        table.elemento.materiales = null;
+        Do("click btnMaterials");
         Assert.False(Named("loaderPanel").activeSelf);
     }
 }

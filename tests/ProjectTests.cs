@@ -186,8 +186,10 @@ public class ProjectTests : SceneTest
             Assert.Contains("notificationTitle: Project Saved", Screen());
             Assert.True(File.Exists(Path.Combine(DataPath, "casa.es3")));
             Clear();
+            Do("type projectName otra");
             Open("casa");
             AssertRestored();
+            Assert.Equal("casa", Named("projectName").GetComponent<UnityEngine.UI.InputField>().text);
         }
         finally { Config.ES3_SAVE = false; }
     }

@@ -136,7 +136,7 @@ public class ViewTests : SceneTest
         zoom.zooming = true;
         Do("mouse down 200 300", "call zoomCamera ZoomCameraController.setText Metros");
         Vector3 pointer = Camera.main.ScreenToWorldPoint(new Vector3(200, 300, 0));
-        Near(new Vector3(pointer.x, 0, pointer.z), Vector3.Scale(T("zoomCamera").position, new Vector3(1, 0, 1)));
+        Near(new Vector3(pointer.x, 0, pointer.z), T("zoomCamera").position); // kept at its depth below the top camera
         Assert.True(Named("zoompanel").activeSelf);
         Assert.Contains("Text: Metres", Screen());
         Do("call zoomCamera ZoomCameraController.disableZoom");
@@ -189,7 +189,7 @@ public class ViewTests : SceneTest
     }
 
     [Fact]
-    public void RowsLayCopiesTwoMetresApartReplacingTheEarlierOnesAndNegativeRowsGoTheOtherWay()
+    public void RowsLayCopiesTwoMetresApartReplacingTheEarlierOnesAndNegativeRowsGoTheOtherWayAndColumnsAlongZ()
     {
         Start();
         float[] Copies() => T("cloneGroup").Cast<Transform>().Where(t => t.gameObject != Named("cloneGroup").GetComponent<CloneGroupController>().mainModel)
@@ -199,7 +199,8 @@ public class ViewTests : SceneTest
         Do("call cloneGroup CloneGroupController.addRows -5");
         Assert.Equal(new[] { -4f, -2f }, Copies());
         Do("call cloneGroup CloneGroupController.addCols 1");
-        Assert.Equal(new[] { -4f, -2f }, Copies());
+        Assert.Equal(new[] { -4f, -2f, 0f }, Copies());
+        Assert.Contains(T("cloneGroup").Cast<Transform>(), t => t.position == T("cloneGroup").GetComponent<CloneGroupController>().mainModel.transform.position + new Vector3(0, 0, 2));
     }
 
     [Fact]

@@ -34,6 +34,7 @@ namespace UnityEngine
         public static bool GetMouseButtonDown(int button) { return down[button]; }
         public static bool GetMouseButtonUp(int button) { return up[button]; }
         public static bool GetKey(KeyCode key) { return keys.Contains(key); }
+        public static bool GetKeyDown(KeyCode key) { return keysDown.Contains(key); }
         public static float GetAxis(string axis) { return axis == "Mouse ScrollWheel" ? scroll : 0f; }
 
         // What the host sets before a frame.

@@ -23,9 +23,9 @@ namespace UnityEngine
         public static Camera main =>
             Enabled().FirstOrDefault(c => c.gameObject.CompareTag("MainCamera"));
 
-        // The camera whose picture is on screen: the enabled one drawn last (highest depth).
-        public static Camera current =>
-            Enabled().OrderBy(c => c.depth).LastOrDefault();
+        // The camera rendering now, set only inside its render callbacks; nothing is drawn here,
+        // so it is null, as it is in Unity during Update.
+        public static Camera current => null;
 
         static System.Collections.Generic.IEnumerable<Camera> Enabled() =>
             Engine.SceneObjects().Where(g => g.activeInHierarchy)
