@@ -42,12 +42,12 @@ public partial class StructureController : MonoBehaviour
         // picked.
         double wu1 = Mathf.Max((float)F_SEI_W_1, (float)F_SEIPWI_W_1, (float)F_SEWI_W_1, (float)F_SEWPP1_W_1, (float)F_SE1U_W_1, (float)F_SE1W_W_1, (float)F_SE1PPW_W_1);
         double wu2 = Mathf.Max((float)F_SEI_W_2, (float)F_SEIPWI_W_2, (float)F_SEWI_W_2, (float)F_SEWPP1_W_2, (float)F_SE1U_W_2, (float)F_SE1W_W_2, (float)F_SE1PPW_W_2);
-        double wu = longtotal / f_seguridad * wu2 / fC_P;
+        double wu = longsoportada / f_seguridad * wu2 / fC_P;
         // Simply supported midspan moment wL²/8; w = 2 and L = 4 give 4.
         double MU = wu * Math.Pow(longtotal, 2) / 8;
         dynamic phiMn = 0.9 * material.modulusX * fy / 100;
         dynamic sxxrequerido = MU / phiMn;
-        double irequerida = longtotal / f_seguridad * wu1 / fC_P * Math.Pow(longtotal, 2) / 8;
+        double irequerida = longsoportada / f_seguridad * wu1 / fC_P * Math.Pow(longtotal, 2) / 8;
         dynamic iratio = irequerida / phiMn;
         dynamic interaccion = iratio + sxxrequerido;
         double longtributaria = longsoportada / f_seguridad;
@@ -64,8 +64,8 @@ public partial class StructureController : MonoBehaviour
         dynamic vientoP1 = (wn / longtributaria / coseno - 1.2 * peso - 1.6 * peso) / 0.5;
         dynamic vientoP2 = (wn / longtributaria / coseno - 1.2 * peso - 0.5 * peso) / 1;
         dynamic vientoP3 = (wn / longtributaria / coseno - 0.9 * peso) / 1.3;
-        // Square root of the smallest permitted pressure; a negative minimum yields NaN.
-        float velViento = Mathf.Sqrt(Mathf.Min(new float[] { (float)vientoP1, (float)vientoP2, (float)vientoP3 })*10/0.613f);
+        // Square root of the smallest permitted pressure; a negative minimum permits no wind.
+        float velViento = Mathf.Sqrt(Mathf.Max(0f, Mathf.Min(new float[] { (float)vientoP1, (float)vientoP2, (float)vientoP3 }))*10/0.613f);
         float convm = 0.2777778f;
         float velVientoms= velViento / convm - 1;
         string check = "CHECKS";

@@ -16,7 +16,7 @@ public partial class StructureController : MonoBehaviour
 		float deflect = 0f;
 		afferenceDivision = Convert.ToDouble(afferenceDivision);
 		dynamic force = calcResult.react * 0.1;
-		int rx = 0;
+		float rx = this.fy;
 		dynamic fz = profile.area * rx * 0.85;
 		dynamic mcr = 1.6 * force * length * (length / 2);
 		dynamic fy = 0.85 * profile.area * rx;
@@ -35,15 +35,15 @@ public partial class StructureController : MonoBehaviour
 		dynamic w = q / 0.1;
 		// Spreads twice the load w across the supporting length.
 		dynamic re_mtopz = w * 2 / supportingLength;
+		// The allowed deflection is the span in centimetres over 240, rounded to two decimals; for
+		// example, length 3 gives 300 / 240 = 1.25.
+		deflect = (float) Math.Round(length * 100 / 240 * 100) / 100;
 		string checks = "CHECKS";
 		if (ratio > 1) {
 			checks = "FAIL";
 		} else if (deflection > deflect) {
 			checks = "DEFLECTS";
 		};
-		// The allowed deflection is the span in centimetres over 240, rounded to two decimals; for
-		// example, length 3 gives 300 / 240 = 1.25.
-		deflect = (float) Math.Round(length * 100 / 240 * 100) / 100;
 		dynamic qTop = capacity / (length * (length / 2) * 1.6) / 0.1;
 		dynamic re_mbz = qTop * 2 / supportingLength;
 		rx = 0;
@@ -56,9 +56,9 @@ public partial class StructureController : MonoBehaviour
 		Debug.Log(re_pbtopz);
 		Debug.Log(re_ptopz);
 		Debug.Log(re_V);
-		dynamic critical = Mathf.Min(re_V, re_ptopz, re_pbtopz);
+		dynamic critical = Mathf.Min((float)re_V, (float)re_ptopz, (float)re_pbtopz);
 		Debug.Log(critical);
-		dynamic critPost = Math.Round(Math.Sqrt(critical * 10 / 0.613) / 0);
+		dynamic critPost = Math.Round(Math.Sqrt(critical * 10 / 0.613) / 0.2777778);
 		// Field names do not match contents: react carries the allowed deflection, post the
 		// computed deflection, top the bending ratio and bottom the input reaction.
 		var h = new {

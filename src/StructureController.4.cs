@@ -150,7 +150,7 @@ public partial class StructureController : MonoBehaviour
                     // In this pass mergedInZ is still empty, because it was just reset and only
                     // the Z pass fills it. So only the shared end node and the two post checks
                     // decide whether the run keeps going.
-                    if ((par.Item1 == end && par.Item1.measurePostDOWN.mA == null && end.measurePostDOWN.mA == null) && (number < 4 || !mergedInZ.Contains(par.Item1)))
+                    if ((par.Item1 == end && par.Item1.measurePostDOWN.mA == null && end.measurePostDOWN.mB == null) && (number < 4 || !mergedInZ.Contains(par.Item1)))
                     {
                         end = par.Item2;
                         load = 0;
@@ -336,8 +336,8 @@ public partial class StructureController : MonoBehaviour
         float ab_bb = Vector3.Dot(aDir, bDir);
         // The denominator is zero for parallel or zero-length directions. Float division then
         // yields infinity or NaN, not an exception.
-        float t = (ab_bb * bb - Vector3.Dot(aDir, b1 - a1) * ab) / (ab * bb - ab_bb * ab_bb);
-        float u = (ab_bb * ab - Vector3.Dot(bDir, a1 - b1) * bb) / (ab * bb - ab_bb * ab_bb);
+        float t = (ab_bb * Vector3.Dot(bDir, a1 - b1) + Vector3.Dot(aDir, b1 - a1) * bb) / (ab * bb - ab_bb * ab_bb);
+        float u = (ab * Vector3.Dot(bDir, a1 - b1) + ab_bb * Vector3.Dot(aDir, b1 - a1)) / (ab * bb - ab_bb * ab_bb);
         joinedPointA = a1 + t * aDir;
         joinedPointB = b1 + u * bDir;
     }
@@ -347,13 +347,14 @@ public partial class StructureController : MonoBehaviour
         // Removal waits until after both loops, because removing from a dictionary while
         // enumerating it throws InvalidOperationException.
         Dictionary<int, StructureProfile> delete = new Dictionary<int, StructureProfile>();
+        List<StructureProfile> merged = new List<StructureProfile>();
         foreach (StructureProfile x in profiles.Values)
         {
             bool found = false;
             foreach (StructureProfile y in profiles.Values)
             {
-                // Skips comparing a profile with itself.
-                if (x.GetHashCode() != y.GetHashCode())
+                // Skips comparing a profile with itself, and profiles already folded or replaced.
+                if (x.GetHashCode() != y.GetHashCode() && !delete.ContainsKey(x.GetHashCode()) && !delete.ContainsKey(y.GetHashCode()))
                 {
                     if (IsLineContained(y.start.transform.position, y.end.transform.position, x.start.transform.position, x.end.transform.position))
                     {
@@ -410,6 +411,11 @@ public partial class StructureController : MonoBehaviour
                             profile.profileDirection = x.profileDirection;
                             // This holds x plus y load. Example: x 3 and y 5 give 8 here and on y.
                             profile.load = y.load;
+                            profile.planes = x.planes.Union(y.planes).ToList();
+                            profile.paintProfile();
+                            // The combined profile takes y's place.
+                            merged.Add(profile);
+                            delete.Add(y.GetHashCode(), y);
                         }
                         found = true;
                         // Each x is folded into the first profile that contains it only.
@@ -417,8 +423,7 @@ public partial class StructureController : MonoBehaviour
                     }
                 }
             }
-            // Two profiles with the same ends are each found inside the other, so both leave the
-            // dictionary.
+            // Of two profiles with the same ends, only the first is folded into the other.
             if (found)
             {
                 delete.Add(x.GetHashCode(), x);
@@ -429,6 +434,10 @@ public partial class StructureController : MonoBehaviour
             // Changes the caller's dictionary in place. The return value is that same instance.
             profiles.Remove(elemento.Key);
             Destroy(elemento.Value.gameObject);
+        }
+        foreach (StructureProfile profile in merged)
+        {
+            profiles.Add(profile.GetHashCode(), profile);
         }
 
         return profiles;
@@ -454,11 +463,12 @@ public partial class StructureController : MonoBehaviour
                 Vector3 line2ToLine1Start = line2StartPoint - line1StartPoint;
                 Vector3 line2ToLine1End = line2EndPoint - line1StartPoint;
 
-                // Only line1's start is tested. Both ends of line2 must lie at or ahead of it
-                // along line1's direction. A zero-length line1 normalizes to zero, so every test
-                // here passes.
+                // Both ends of line2 must lie between line1's start and end along its direction. A
+                // zero-length line1 normalizes to zero, so every test here passes.
                 if (Vector3.Dot(line2ToLine1Start, line1Direction) >= 0 &&
-                    Vector3.Dot(line2ToLine1End, line1Direction) >= 0)
+                    Vector3.Dot(line2ToLine1End, line1Direction) >= 0 &&
+                    Vector3.Dot(line2ToLine1Start, line1Direction) <= Vector3.Distance(line1StartPoint, line1EndPoint) &&
+                    Vector3.Dot(line2ToLine1End, line1Direction) <= Vector3.Distance(line1StartPoint, line1EndPoint))
                 {
                     return true;
                 }
@@ -641,6 +651,6 @@ public partial class StructureController : MonoBehaviour
     /// </summary>
     private object perfil6x6 = new { area = 37.1, inertiaX = 203.3, inertiaY = 203.3, name = "6x6", modulusX = 1321.28, modulusY = 1321.28, min = 0, max = 1750 }; //1321.28 cm3
     private object perfil8x6 = new { area = 43.547, inertiaX = 305.43, inertiaY = 250.41, name = "6x8", modulusX = 2607.22, modulusY = 1665.52, min = 0, max = 1750 }; //2607.22 cm3
-    private object perfil10x6 = new { area = 50, inertiaX = 424.53, inertiaY = 297.53, name = "6x10", modulusX = 44555.19, modulusY = 2009.83, min = 0, max = 1750 };
+    private object perfil10x6 = new { area = 50, inertiaX = 424.53, inertiaY = 297.53, name = "6x10", modulusX = 4455.519, modulusY = 2009.83, min = 0, max = 1750 };
     private object perfil12x6 = new { area = 56.451, inertiaX = 559.72, inertiaY = 344.64, name = "6x12", modulusX = 6948.25, modulusY = 2354.09, min = 0, max = 1750 }; //6948.25 cm3
 }

@@ -56,7 +56,7 @@ public partial class StructureController : MonoBehaviour
             Transform mainTargetRoot = gz.mainTargetRoot;
             // Recalculates only when the released gizmo target is a direct child of this
             // structure.
-            if (mainTargetRoot != null && mainTargetRoot.parent.gameObject == gameObject)
+            if (mainTargetRoot != null && mainTargetRoot.parent == transform)
             {
                 calculateStructure();
             }

@@ -64,6 +64,9 @@ public class StructureTests : SceneTest
         try { Do("frames 1"); } finally { Config.MEASURE_SYSTEM = 0; }
         Assert.Equal("(2) 9' 10\" ", n4.measureDOWN.label.text); // 3 m = 118.1 in = 9 ft 10 in
         Assert.Equal("(A) 6' 6\" ", n2.measurePostDOWN.label.text); // 2 m = 78.7 in = 6 ft 6 in
+        Do("click boundaries", "mouse down 640 360", "mouse up 640 360"); // released on a root object
+        Assert.Equal(Named("boundaries").transform, Named("top").GetComponent<TransformGizmo>().mainTargetRoot);
+        Assert.DoesNotContain("NullReferenceException", Output);
     }
 
     [Fact]
@@ -95,6 +98,9 @@ public class StructureTests : SceneTest
         Assert.Equal(Color.yellow, beams["perfil:Node4 - Node2"].GetComponent<LineRenderer>().startColor); // 2.01 between 0.9 x 2.08 and 2.08
         Assert.Equal(Color.green, beams["perfil:Node8 - Node3"].GetComponent<LineRenderer>().startColor); // 0.27 under 0.9 x 0.83
         var lng = beams["perfil:Node4 - Node2"];
+        // Factored 1.2 x 26 + 1.5 x wind 47.3 = 102.15 on half the 2 m carried; its moment 102.15 x 5² / 8
+        // over 6x10's φMn 0.9 x 4455.5 x 2261 / 100. The beam between the bays carries 5 m: 2.5 x 102.15.
+        Assert.Equal((102.15, 0.00352, 255.37), (Math.Round(lng.Wy, 2), Math.Round(lng.SSIx, 5), Math.Round(beams["perfil:Node8 - Node3"].Wy, 2)));
         Assert.Equal((Node("Node5"), Node("Node1")), (lng.startPost.end, lng.endPost.end));
         Assert.Equal(new[] { beams["perfil:Node6 - Node4"] }, lng.startProfiles);
         Assert.Equal(new[] { beams["perfil:Node9 - Node2"] }, lng.endProfiles);
