@@ -351,10 +351,13 @@ public partial class StructureController : MonoBehaviour
         foreach (StructureProfile x in profiles.Values)
         {
             bool found = false;
+            // A profile already replaced by a combined one is not folded again.
+            if (delete.ContainsKey(x.GetHashCode()))
+                continue;
             foreach (StructureProfile y in profiles.Values)
             {
                 // Skips comparing a profile with itself, and profiles already folded or replaced.
-                if (x.GetHashCode() != y.GetHashCode() && !delete.ContainsKey(x.GetHashCode()) && !delete.ContainsKey(y.GetHashCode()))
+                if (x.GetHashCode() != y.GetHashCode() && !delete.ContainsKey(y.GetHashCode()))
                 {
                     if (IsLineContained(y.start.transform.position, y.end.transform.position, x.start.transform.position, x.end.transform.position))
                     {
