@@ -11,6 +11,7 @@ using System.Numerics;
 using Quaternion = UnityEngine.Quaternion;
 using Vector3 = UnityEngine.Vector3;
 using Event = UnityEngine.Event;
+using Random = System.Random;
 public partial class StructureController : MonoBehaviour
 {
     public CameraController cameraController;
