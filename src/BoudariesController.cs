@@ -46,10 +46,10 @@ public class BoudariesController : MonoBehaviour
                 var measureW = width.text;
                 var measureD = depth.text;
                 // A comma is turned into a dot so "3,5" parses as 3.5 under the invariant culture.
-                var measure1 = measureW.Replace(",", ".");
+                measureW = measureW.Replace(",", ".");
                 measureD = measureD.Replace(",", ".");
 
-                widthInMeters = float.Parse(measure1, CultureInfo.InvariantCulture);
+                widthInMeters = float.Parse(measureW, CultureInfo.InvariantCulture);
                 depthInMeters = float.Parse(measureD, CultureInfo.InvariantCulture);
             }
 
@@ -63,7 +63,6 @@ public class BoudariesController : MonoBehaviour
                 // and cam3photo 4.5 along their own z. Translate is relative, so each successful
                 // call moves them again from where they are.
                 float moveCam2 = widthInMeters < depthInMeters ? widthInMeters : depthInMeters;
-                moveCam2 = moveCam2 * 1f;
                 cam2.transform.Translate(new Vector3(0, 0, moveCam2), Space.Self);
                 cam3photo.transform.Translate(new Vector3(0, 0, moveCam2 * 1.5f), Space.Self);
 

@@ -38,7 +38,7 @@ public class FollowCameraUI : MonoBehaviour
             transform.parent.tag = "Untagged";
             float dist = Vector3.Distance(mA.transform.position, mB.transform.position);
             // Distance is shown to one decimal place, so 2.345 shows as "2.3".
-            label.text = ((Mathf.Round(dist * 10.0f) / 10.0f) + "") ?? "";
+            label.text = (Mathf.Round(dist * 10.0f) / 10.0f).ToString();
             ln.SetPosition(0, mA.transform.position);
             ln.SetPosition(1, mB.transform.position);
 

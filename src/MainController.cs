@@ -156,7 +156,7 @@ public class MainController : MonoBehaviour
                 if (cameraController.activeCamera == "catalogue" && !menu_item.ref3.Contains("NO_CATALOG") || cameraController.activeCamera != "catalogue")
                 {
                     // a new object is instantied
-                    GameObject data = (GameObject)Instantiate(menuItem);
+                    GameObject data = Instantiate(menuItem);
                     // the Name of the object is set
                     data.name = "btn_" + menu_item.id.ToString();
                     // the object is visible
@@ -404,7 +404,7 @@ public class MainController : MonoBehaviour
         {
             if(!materialButtons.ContainsKey(producto.id + ":" + producto.aplicacion + ":" + element.elemento.id) && producto.nombre.ToLower().Contains(search))
             {
-                GameObject data = (GameObject)Instantiate(menuMaterialButton, menuMaterialButton.transform.parent);
+                GameObject data = Instantiate(menuMaterialButton, menuMaterialButton.transform.parent);
                 data.name = producto.id;
                 data.SetActive(true);
                 data.GetComponentInChildren<Text>().text = producto.nombre.ToUpper();
@@ -433,7 +433,7 @@ public class MainController : MonoBehaviour
                     }
                     else if (producto.nombre.ToLower().Contains(search))
                     {
-                        GameObject data = (GameObject)Instantiate(menuMaterialButton, menuMaterialButton.transform.parent);
+                        GameObject data = Instantiate(menuMaterialButton, menuMaterialButton.transform.parent);
                         data.name = producto.id;
                         data.SetActive(true);
                         data.transform.GetChild(0).GetComponent<Text>().text = producto.nombre.ToUpper();
@@ -604,7 +604,7 @@ public class MainController : MonoBehaviour
         foreach (KeyValuePair<string, List<GameObject>> entry in element.configs)
         {
             Debug.Log(entry.Key);
-            GameObject data = (GameObject)Instantiate(optionsModel.itemOption, optionsModel.itemOption.transform.parent);
+            GameObject data = Instantiate(optionsModel.itemOption, optionsModel.itemOption.transform.parent);
             data.transform.SetSiblingIndex(2);
             data.name = entry.Key;
             data.SetActive(true);
@@ -1232,11 +1232,11 @@ public class MainController : MonoBehaviour
             yield return null;
             if (mode3DSet)
             {
-                model.GetComponent<ModelController>().modelTo3d();
+                model.modelTo3d();
             }
             else
             {
-                model.GetComponent<ModelController>().modelToOutlines();
+                model.modelToOutlines();
             }
 
             
@@ -1335,7 +1335,7 @@ public class MainController : MonoBehaviour
             producto.link_imagen = item.link_imagen;
 
             // un nuevo objeto es instanciado y cargado en el componente main
-            GameObject data = (GameObject)Instantiate(menuPhotoItem, menuPhotoItem.transform.parent);
+            GameObject data = Instantiate(menuPhotoItem, menuPhotoItem.transform.parent);
             producto.parameters = "{}";
             // el nombre que contiene el objeto es seteado
             data.name = producto.id;
@@ -1530,9 +1530,7 @@ public class MainController : MonoBehaviour
              fileLength = File.ReadAllBytes(filePath).Length;
         }
         
-        bool xy = File.Exists(filePath);
-
-        if (!xy || forceReload == true) {
+        if (!File.Exists(filePath) || forceReload == true) {
             yield return null;
             var www = UnityWebRequest.Get(url);
             www.timeout = 60;
@@ -1821,14 +1819,14 @@ public class MainController : MonoBehaviour
         Sprite sr = Sprite.Create(new Texture2D(0,0), new Rect(0, 0, 0, 0), new Vector2(0.5f, 0.5f));
         if (File.Exists(Application.persistentDataPath + "/" + identificador + "_" + links[links.Length - 1]) == true)
         {
-            sr = (LoadSprite(Application.persistentDataPath + "/" + identificador + "_" + links[links.Length - 1]));
+            sr = LoadSprite(Application.persistentDataPath + "/" + identificador + "_" + links[links.Length - 1]);
         }
         Debug.Log(sr.texture.width);
 
         if (sr.texture.width < 100)
         {
             Debug.Log("DOWNLOADING IMAGE");
-            UnityWebRequest uwr = (UnityWebRequestTexture.GetTexture(url));
+            UnityWebRequest uwr = UnityWebRequestTexture.GetTexture(url);
             DownloadHandler handle = uwr.downloadHandler;
             yield return uwr.SendWebRequest();
 

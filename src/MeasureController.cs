@@ -42,7 +42,7 @@ public class MeasureController : MonoBehaviour
                 _lookRotation = Quaternion.LookRotation(direction);
 
                 // Rounds to one decimal place: 2.347 m becomes "2.3".
-                string result = (Mathf.Round(newDistance*10)/10).ToString() + "";
+                string result = (Mathf.Round(newDistance*10)/10).ToString();
 
                 if(Config.MEASURE_SYSTEM==1)
                 {
@@ -75,10 +75,10 @@ public class MeasureController : MonoBehaviour
                     // for mostly-x lines, otherwise along x. It is also raised 0.2.
                     if(Mathf.Abs(subs.x) > Mathf.Abs(subs.z))
                     {
-                        posLabel = posLabel + new Vector3(0,0.2f,0+displacement);
+                        posLabel = posLabel + new Vector3(0,0.2f,displacement);
                     }else
                     {
-                        posLabel = posLabel + new Vector3(0+displacement,0.2f,0);
+                        posLabel = posLabel + new Vector3(displacement,0.2f,0);
                     }
 
                     labelFrame.transform.position = posLabel;

@@ -17,7 +17,7 @@ public partial class StructureController : MonoBehaviour
         // Wind pressure 0.613·v², with km/h converted to m/s and divided by 10; 36 km/h gives 10
         // m/s, 61.3, then 6.13.
         double daPresionB = 0.613 * ((Math.Pow(windspeed * 1000 / 3600, 2)) / 10);
-      UnityEngine.    Debug.Log("wind:" + daPresionB);
+        Debug.Log("wind:" + daPresionB);
         int fC_P = 1;
         int abg = 0;
         // With the angle fixed at 0, cos is 1 and sin is 0, so every "_1" combination is 0 and wu1
@@ -87,7 +87,6 @@ public partial class StructureController : MonoBehaviour
         profile.Wy = Convert.ToSingle(wu);
         profile.Alimit = Convert.ToSingle(d2);
         profile.AuDl = Convert.ToSingle(d1);
-        profile.Ise1 = Convert.ToSingle(relationtoSalfety);
         profile.Ise1 = Convert.ToSingle(relationtoSalfety);
         profile.react =Convert.ToSingle(react) ;
         profile.check = check;

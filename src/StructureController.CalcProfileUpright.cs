@@ -14,7 +14,6 @@ public partial class StructureController : MonoBehaviour
 		int print = 1;
 	
 		float deflect = 0f;
-		afferenceDivision = Convert.ToDouble(afferenceDivision);
 		dynamic force = calcResult.react * 0.1;
 		float rx = this.fy;
 		dynamic fz = profile.area * rx * 0.85;
