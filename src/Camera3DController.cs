@@ -141,10 +141,10 @@ public class Camera3DController : MonoBehaviour
             if (changePosition)
             {
                 changePosition = false;
-                // alpha and beta are radians (57.29578 ≈ 180/π). Pitch is shifted down 45°, so
+                // alpha and beta are radians, turned into degrees. Pitch is shifted down 45°, so
                 // beta = π/2 gives yDeg 45.
-                xDeg = alpha * 57.29578f;
-                yDeg = (beta * 57.29578f) - 45;
+                xDeg = alpha * Mathf.Rad2Deg;
+                yDeg = (beta * Mathf.Rad2Deg) - 45;
                 desiredRotation = Quaternion.Euler(yDeg, xDeg, 0);
                 currentRotation = transform.rotation;
 

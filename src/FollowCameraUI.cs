@@ -14,7 +14,7 @@ public class FollowCameraUI : MonoBehaviour
     {
         // An identity rotation, so the label copies the camera's rotation each frame and always
         // faces it.
-        originalRotation = new Quaternion(0, 0, 0, 1);
+        originalRotation = Quaternion.identity;
         Debug.Log(originalRotation.x);
         Debug.Log(originalRotation.y);
         Debug.Log(originalRotation.z);

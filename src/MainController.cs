@@ -165,7 +165,7 @@ public class MainController : MonoBehaviour
                     data.tag = "btn_dynamic";
                     // The button is childs
                     data.transform.SetParent(menuItem.transform.parent);
-                    data.transform.localScale = new Vector3(1, 1, 1);
+                    data.transform.localScale = Vector3.one;
                     // The text of the button is sett
                     data.transform.GetChild(0).GetComponent<Text>().text = menu_item.nombre.ToUpper();
                     // onclick beahivure on the button is added, the action is send in the paramters.
@@ -1850,7 +1850,7 @@ public class MainController : MonoBehaviour
                 File.WriteAllBytes(Application.persistentDataPath + "/" + identificador + "_" + links[links.Length - 1], handle.data);
                 Debug.Log("Writing Success");
                 Texture2D texture = DownloadHandlerTexture.GetContent(uwr);
-                sr = Sprite.Create(texture, new Rect(0, 0, texture.width, texture.height), new Vector2(0, 0));
+                sr = Sprite.Create(texture, new Rect(0, 0, texture.width, texture.height), Vector2.zero);
 
             }
         }

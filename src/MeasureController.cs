@@ -7,7 +7,7 @@ using UnityEngine.UI;
 /// </summary>
 public class MeasureController : MonoBehaviour
 {
-    private Quaternion originalRotation = new Quaternion(0,0,0,1);
+    private Quaternion originalRotation = Quaternion.identity;
 
     public GameObject mA;
     public GameObject mB;

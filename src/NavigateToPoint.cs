@@ -12,8 +12,8 @@ public class NavigateToPoint : MonoBehaviour {
 	Quaternion toRotation;
 	public float distance = 6.0f;
 	public bool navigationEnabled=false;
-	public Vector3 moveCameraTo=new Vector3(0,0,0);
-	public Vector3 lookAtCamera=new Vector3(0,0,0);
+	public Vector3 moveCameraTo=Vector3.zero;
+	public Vector3 lookAtCamera=Vector3.zero;
 
 	void Start () {
 		cam = GetComponent<Camera3DController>();
