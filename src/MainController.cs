@@ -1566,10 +1566,10 @@ public class MainController : MonoBehaviour
             try
             {
                 AnimationClip[] ac;
-                GameObject importedChallenge = Importer.LoadFromFile(filePath, new Siccity.GLTFUtility.ImportSettings(), out ac, Format.AUTO);
+                GameObject importedModel = Importer.LoadFromFile(filePath, new Siccity.GLTFUtility.ImportSettings(), out ac, Format.AUTO);
                 
                 if (ac.Length != 0) {
-                    var animation = importedChallenge.AddComponent<Animation>();
+                    var animation = importedModel.AddComponent<Animation>();
                     ac[0].legacy = true;
                     animation.AddClip(ac[0], ac[0].name);
                     animation.wrapMode = WrapMode.Loop;
@@ -1585,10 +1585,10 @@ public class MainController : MonoBehaviour
                     player = producto.relatedObject;
                 }
                 
-                importedChallenge.transform.SetParent(player.transform, false);
-                Debug.Log("Finished importing " + importedChallenge.name);
+                importedModel.transform.SetParent(player.transform, false);
+                Debug.Log("Finished importing " + importedModel.name);
 
-                foreach (MeshRenderer mr in importedChallenge.GetComponentsInChildren<MeshRenderer>())
+                foreach (MeshRenderer mr in importedModel.GetComponentsInChildren<MeshRenderer>())
                 {
                     if (!mr.name.Contains("aluminio"))
                     {

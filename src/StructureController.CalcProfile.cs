@@ -19,11 +19,11 @@ public partial class StructureController : MonoBehaviour
         double daPresionB = 0.613 * ((Math.Pow(windspeed * 1000 / 3600, 2)) / 10);
         Debug.Log("wind:" + daPresionB);
         int fC_P = 1;
-        int abg = 0;
+        int angulo = 0;
         // With the angle fixed at 0, cos is 1 and sin is 0, so every "_1" combination is 0 and wu1
         // is 0.
-        double coseno = Math.Cos(abg * Math.PI / 180.0);
-        double seno = Math.Sin(abg * Math.PI / 180.0);
+        double coseno = Math.Cos(angulo * Math.PI / 180.0);
+        double seno = Math.Sin(angulo * Math.PI / 180.0);
         double F_SEI_W_1 = 1.4 * peso * fC_P * seno;
         double F_SEI_W_2 = 1.4 * peso * fC_P * coseno;
         double F_SEIPWI_W_1 = (1.2 * peso + 1.5 * daPresionB) * fC_P * seno;
@@ -67,7 +67,7 @@ public partial class StructureController : MonoBehaviour
         // Square root of the smallest permitted pressure; a negative minimum permits no wind.
         float velViento = Mathf.Sqrt(Mathf.Max(0f, Mathf.Min(new float[] { (float)vientoP1, (float)vientoP2, (float)vientoP3 }))*10/0.613f);
         float convm = 0.2777778f;
-        float velVientoms= velViento / convm - 1;
+        float velVientoKmh= velViento / convm - 1;
         string check = "CHECKS";
         // Strength failure takes priority over the deflection message.
         if(interaccion > 1)
@@ -90,7 +90,7 @@ public partial class StructureController : MonoBehaviour
         profile.Ise1 = Convert.ToSingle(relationtoSalfety);
         profile.react =Convert.ToSingle(react) ;
         profile.check = check;
-        profile.velViento = velVientoms;
+        profile.velViento = velVientoKmh;
         // Green below 90% of the limit, yellow from 90% up to the limit, red at or above it.
         if (d1 < d2 * 0.9)
         {
@@ -117,7 +117,7 @@ public partial class StructureController : MonoBehaviour
             C = relationtoSalfety,
             react = react,
             check = check,
-            vwind = velVientoms
+            vwind = velVientoKmh
         };
         
         Debug.Log(calc);

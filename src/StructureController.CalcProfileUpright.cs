@@ -46,11 +46,11 @@ public partial class StructureController : MonoBehaviour
 		dynamic qTop = capacity / (length * (length / 2) * 1.6) / 0.1;
 		dynamic re_mbz = qTop * 2 / supportingLength;
 		rx = 0;
-		double ar = Math.Cos((rx * Math.PI) / 180);
-		double rz = Math.Sin((rx * Math.PI) / 180);
-		dynamic re_V = Math.Abs((re_mtopz / (supportingLength / afferenceDivision) / ar - 1.2 * deadload - 0) / 0.5);
-		dynamic re_ptopz = Math.Abs((re_mtopz / (supportingLength / afferenceDivision) / ar - 1.2 * deadload - 0) / 1);
-		dynamic re_pbtopz = Math.Abs((re_mtopz / (supportingLength / afferenceDivision) / ar - 0.9 * deadload) / 1.3);
+		double coseno = Math.Cos((rx * Math.PI) / 180);
+		double seno = Math.Sin((rx * Math.PI) / 180);
+		dynamic re_V = Math.Abs((re_mtopz / (supportingLength / afferenceDivision) / coseno - 1.2 * deadload - 0) / 0.5);
+		dynamic re_ptopz = Math.Abs((re_mtopz / (supportingLength / afferenceDivision) / coseno - 1.2 * deadload - 0) / 1);
+		dynamic re_pbtopz = Math.Abs((re_mtopz / (supportingLength / afferenceDivision) / coseno - 0.9 * deadload) / 1.3);
 		Debug.Log("---------Calculo postes--------");
 		Debug.Log(re_pbtopz);
 		Debug.Log(re_ptopz);
@@ -60,7 +60,7 @@ public partial class StructureController : MonoBehaviour
 		dynamic critPost = Math.Round(Math.Sqrt(critical * 10 / 0.613) / 0.2777778);
 		// Field names do not match contents: react carries the allowed deflection, post the
 		// computed deflection, top the bending ratio and bottom the input reaction.
-		var h = new {
+		var calc = new {
 			react = deflect,
 			post = deflection,
 			top = ratio,
@@ -68,7 +68,7 @@ public partial class StructureController : MonoBehaviour
 			checks = checks,
 			critPost = critPost,
 		};
-		Debug.Log(h);
-		return h;
+		Debug.Log(calc);
+		return calc;
 	}
 }

@@ -37,7 +37,7 @@ public partial class StructureController : MonoBehaviour
         foreach (var par in pairs)
         {
             string direccion = "x";
-            float valorClaveEnDesvEstandar = 0;
+            float valorClave = 0;
             bool found = false;
             // Exact float equality is used, so endpoints must share coordinates exactly. A pair
             // whose ends differ in two or more coordinates joins no group. A zero-length pair
@@ -45,19 +45,19 @@ public partial class StructureController : MonoBehaviour
             if (par.Item1.transform.position.x == par.Item2.transform.position.x && par.Item1.transform.position.y == par.Item2.transform.position.y)
             {
                 direccion = "x";
-                valorClaveEnDesvEstandar = par.Item1.transform.position.x;
+                valorClave = par.Item1.transform.position.x;
                 found = true;
             }
             else if (par.Item1.transform.position.z == par.Item2.transform.position.z && par.Item1.transform.position.y == par.Item2.transform.position.y)
             {
                 direccion = "z";
-                valorClaveEnDesvEstandar = par.Item1.transform.position.z;
+                valorClave = par.Item1.transform.position.z;
                 found = true;
             }
             else if (par.Item1.transform.position.z == par.Item2.transform.position.z && par.Item1.transform.position.x == par.Item2.transform.position.x)
             {
                 direccion = "up";
-                valorClaveEnDesvEstandar = par.Item1.transform.position.y;
+                valorClave = par.Item1.transform.position.y;
                 found = true;
             }
             if (found)
@@ -65,33 +65,33 @@ public partial class StructureController : MonoBehaviour
                 if (direccion == "x")
                 {
                     // Verificar si ya existe una lista para el valor de la clave en el diccionario
-                    if (gruposDePerfilesX.ContainsKey(valorClaveEnDesvEstandar))
+                    if (gruposDePerfilesX.ContainsKey(valorClave))
                     {
                         // Si ya existe, simplemente añadir el elemento a la lista existente
-                        gruposDePerfilesX[valorClaveEnDesvEstandar].Add(par);
+                        gruposDePerfilesX[valorClave].Add(par);
                     }
                     else
                     {
                         // Si no existe, crear una nueva lista, añadir el elemento y agregar la lista al diccionario
                         List<Tuple<NodeController, NodeController>> nuevaLista = new List<Tuple<NodeController, NodeController>>();
                         nuevaLista.Add(par);
-                        gruposDePerfilesX.Add(valorClaveEnDesvEstandar, nuevaLista);
+                        gruposDePerfilesX.Add(valorClave, nuevaLista);
                     }
                 }
                 else if (direccion == "z")
                 {
                     // Verificar si ya existe una lista para el valor de la clave en el diccionario
-                    if (gruposDePerfilesZ.ContainsKey(valorClaveEnDesvEstandar))
+                    if (gruposDePerfilesZ.ContainsKey(valorClave))
                     {
                         // Si ya existe, simplemente añadir el elemento a la lista existente
-                        gruposDePerfilesZ[valorClaveEnDesvEstandar].Add(par);
+                        gruposDePerfilesZ[valorClave].Add(par);
                     }
                     else
                     {
                         // Si no existe, crear una nueva lista, añadir el elemento y agregar la lista al diccionario
                         List<Tuple<NodeController, NodeController>> nuevaLista = new List<Tuple<NodeController, NodeController>>();
                         nuevaLista.Add(par);
-                        gruposDePerfilesZ.Add(valorClaveEnDesvEstandar, nuevaLista);
+                        gruposDePerfilesZ.Add(valorClave, nuevaLista);
                     }
                 }
                 else if (direccion == "up")
@@ -100,17 +100,17 @@ public partial class StructureController : MonoBehaviour
                     // are never chained.
                     createProfile(par.Item1, par.Item2, StructureProfile.direction.post, 0, new List<PlaneForceController>());
                     // Verificar si ya existe una lista para el valor de la clave en el diccionario
-                    if (gruposDePerfilesUp.ContainsKey(valorClaveEnDesvEstandar))
+                    if (gruposDePerfilesUp.ContainsKey(valorClave))
                     {
                         // Si ya existe, simplemente añadir el elemento a la lista existente
-                        gruposDePerfilesUp[valorClaveEnDesvEstandar].Add(par);
+                        gruposDePerfilesUp[valorClave].Add(par);
                     }
                     else
                     {
                         // Si no existe, crear una nueva lista, añadir el elemento y agregar la lista al diccionario
                         List<Tuple<NodeController, NodeController>> nuevaLista = new List<Tuple<NodeController, NodeController>>();
                         nuevaLista.Add(par);
-                        gruposDePerfilesUp.Add(valorClaveEnDesvEstandar, nuevaLista);
+                        gruposDePerfilesUp.Add(valorClave, nuevaLista);
                     }
                 }
             }
@@ -264,14 +264,14 @@ public partial class StructureController : MonoBehaviour
     /// per list: All counts for any direction, OnlyY only for z and OnlyX only for x. A plane must
     /// contain both node transforms.
     /// </summary>
-    void GetLoadProfile(NodeController start, NodeController prevEnd, StructureProfile.direction direction, List<PlaneForceController> loads, out float load, out List<PlaneForceController> loadsResult)
+    void GetLoadProfile(NodeController start, NodeController end, StructureProfile.direction direction, List<PlaneForceController> loads, out float load, out List<PlaneForceController> loadsResult)
     {
         load = 0;
         foreach (PlaneForceController plane in planesCycles)
         {
             if (!loads.Contains(plane))
             {
-                if (plane.nodes.Contains(start.transform) && plane.nodes.Contains(prevEnd.transform))
+                if (plane.nodes.Contains(start.transform) && plane.nodes.Contains(end.transform))
                 {
                     if (plane.loadtype == PlaneForceController.loadType.All)
                     {
