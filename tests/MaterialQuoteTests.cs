@@ -1,4 +1,4 @@
-// Issue 5: materials, model options, quotes and the scene's modes, behind the licence check.
+// Materials, model options, quotes and the scene's modes, behind the licence check.
 using System.IO;
 using System.Linq;
 using Newtonsoft.Json.Linq;

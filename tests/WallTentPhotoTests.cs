@@ -1,4 +1,4 @@
-// Issue 6: walls, tents and the photo simulation, behind the licence check.
+// Walls, tents and the photo simulation, behind the licence check.
 using System;
 using System.IO;
 using System.Linq;
