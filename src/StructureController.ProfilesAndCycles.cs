@@ -11,10 +11,10 @@ public partial class StructureController : MonoBehaviour
     /// <summary>
     /// Inclusive at both ends, whatever the order of the bounds: isInside(5, 8, 2) is true.
     /// </summary>
-    private bool isInside(float target, float num1, float num2)
+    private bool isInside(float target, float bound1, float bound2)
     {
-        float lowerBound = Math.Min(num1, num2);
-        float upperBound = Math.Max(num1, num2);
+        float lowerBound = Math.Min(bound1, bound2);
+        float upperBound = Math.Max(bound1, bound2);
         return (target >= lowerBound && target <= upperBound);
     }
 
