@@ -288,10 +288,6 @@ public partial class StructureController : MonoBehaviour
                         load += plane.load;
                         loads.Add(plane);
                     }
-                    else
-                    {
-                        load += 0;
-                    }
                 }
             }
         }
@@ -317,11 +313,7 @@ public partial class StructureController : MonoBehaviour
         profile.paintProfile();
         // The key is the component's hash code, not its endpoints, so profiles over the same nodes
         // are not merged here.
-        if (listProfiles.ContainsKey(profile.GetHashCode()))
-        {
-            StructureProfile exist = listProfiles[profile.GetHashCode()];
-        }
-        else
+        if (!listProfiles.ContainsKey(profile.GetHashCode()))
         {
             listProfiles.Add(profile.GetHashCode(), profile);
         }
