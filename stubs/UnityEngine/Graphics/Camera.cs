@@ -23,10 +23,6 @@ namespace UnityEngine
         public static Camera main =>
             Enabled().FirstOrDefault(c => c.gameObject.CompareTag("MainCamera"));
 
-        // The camera rendering now, set only inside its render callbacks; nothing is drawn here,
-        // so it is null, as it is in Unity during Update.
-        public static Camera current => null;
-
         static System.Collections.Generic.IEnumerable<Camera> Enabled() =>
             Engine.SceneObjects().Where(g => g.activeInHierarchy)
                 .SelectMany(g => g.GetComponents<Camera>()).Where(c => c.enabled);
